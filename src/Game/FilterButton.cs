@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Game
+{
+    public class FilterButton : MonoBehaviour
+    {
+    }
+}

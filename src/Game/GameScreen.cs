@@ -1,0 +1,72 @@
+using UnityEngine;
+using UnityTools.Framework;
+using UnityTools.LocalData;
+using UnityTools.RestClient;
+using UnityTools.Services;
+using UnityTools.Services.Analytics;
+using UnityTools.Services.Localization;
+using UnityTools.UI.Identification;
+using UnityTools.UnityExtensions;
+using UnityTools.Utils;
+using UnityTools.Utils.Attributes;
+using UnityTools.Screens;
+
+namespace Game
+{
+    public class GameScreen : UnityTools.Screens.Screen
+    {
+        [SerializeField]
+        GameContainer gameContainer = null;
+
+        public override void Init(ScreenManager screenManager, OpenScreenParams openScreenParams, float screenWidth, float screenHeight)
+        {
+            base.Init(screenManager, openScreenParams, screenWidth, screenHeight);
+
+            SetDeviceRotationForGame();
+
+            this.gameContainer.Init();
+
+            this.OnInitialized();
+        }
+
+        public override void Release()
+        {
+            base.Release();
+
+            RevertDeviceRotation();
+
+            this.gameContainer.Release();
+        }
+
+        public override void Resize(float screenWidth, float screenHeight)
+        {
+            base.Resize(screenWidth, screenHeight);
+
+            this.gameContainer.Resize();
+        }
+
+        public void BackButtonHandler()
+        {
+			if (gameContainer.Back())
+			{
+				App.Instance.Back();    
+			}
+        }
+
+		public void BackButtonClickHandler()
+		{
+			if (gameContainer.Back())
+			{
+				App.Instance.Back();
+			}
+		}
+
+		void SetDeviceRotationForGame()
+		{
+
+		}
+		void RevertDeviceRotation()
+		{
+		}
+	}
+}

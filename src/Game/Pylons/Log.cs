@@ -1,0 +1,7 @@
+namespace Game.Pylons
+{
+    public struct Log
+    {
+		public static bool DEBUG = false;
+    }
+}

@@ -1,0 +1,12 @@
+namespace UnityTools.Data
+{
+    public class DataObject
+    {
+        /// <summary>
+        /// Default constructor.
+        /// </summary>
+        public DataObject()
+        {
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace UnityTools.Screens
+{
+	public class TouchScreenKeyboardInput : MonoBehaviour
+	{
+	}
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+
+namespace UnityTools.UI
+{
+	[ExecuteInEditMode]
+	public class DpiCanvasScalerController : MonoBehaviour
+	{
+		public int dpi;
+
+		private void ForceDpi()
+		{
+			var scaler = GetComponent<DpiCanvasScaler>();
+
+			if (scaler != null)
+			{
+				scaler.ForcedDpi = dpi;
+			}
+		}
+	}
+}

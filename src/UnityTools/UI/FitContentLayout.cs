@@ -1,0 +1,43 @@
+using UnityEngine;
+
+namespace UnityTools.UI
+{
+	public class FitContentLayout : AdaptableContentLayout
+	{
+		public float contentSizeRatio;
+        
+		protected override void AlignLayout()
+		{
+			base.AlignLayout();
+
+			if (content == null)
+			{
+				return;
+			}
+
+			if (contentSizeRatio == 0)
+			{
+				return;
+			}
+
+			float width = RectTransform.rect.width;
+			float height = RectTransform.rect.height;
+
+			if (height == 0)
+			{
+				return;
+			}
+
+			float RectSizeRatio = width/height;
+
+			if (RectSizeRatio < contentSizeRatio)
+			{
+				content.sizeDelta = new Vector2(width, width *(1/contentSizeRatio));
+			}
+			else
+			{
+				content.sizeDelta = new Vector2(height * contentSizeRatio, height);
+			}
+		}
+	}
+}
