@@ -1,14 +1,5 @@
 using UnityEngine;
-using UnityTools.Framework;
-using UnityTools.LocalData;
-using UnityTools.RestClient;
-using UnityTools.Services;
-using UnityTools.Services.Analytics;
-using UnityTools.Services.Localization;
-using UnityTools.UI.Identification;
-using UnityTools.UnityExtensions;
 using UnityTools.Utils;
-using UnityTools.Utils.Attributes;
 using UnityTools.Screens;
 
 namespace Game

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityTools.Utils.Attributes;
 using UnityTools.UI;
 
 namespace Game

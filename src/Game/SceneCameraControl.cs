@@ -125,7 +125,7 @@ namespace Game
     /// </summary>
     /// <param name="cameraSetup">Camera setup.</param>
     /// <param name="labelsVisible">If set to <c>true</c> labels are visible.</param>
-    public void AnimateToCameraSetup(CameraSetup cameraSetup, bool labelsVisible)
+    public void AnimateToCameraSetup(CameraSetup cameraSetup, bool labelsVisible = true)
     {
       useTargets = false;
 

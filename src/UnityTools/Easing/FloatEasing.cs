@@ -16,7 +16,7 @@ namespace UnityTools.Easing
 
 		private EasingFunction easingFunction;
 
-		public FloatEasing(float from, float to, float duration, EasingType easingType)
+		public FloatEasing(float from, float to, float duration, EasingType easingType = EasingType.Linear)
 		{
 			finished = false;
 			begin = from;

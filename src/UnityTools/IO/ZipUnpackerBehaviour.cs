@@ -25,9 +25,9 @@ namespace UnityTools.IO
         private int fileCurrent;
         private int filesTotal;
 
-        public event ArchiveUnpackedDelegate ArchiveUnpacked;
-        public event ArchiveUnpackProgressDelegate ArchiveUnpackProgress;
-        public event ArchiveUnpackFailedDelegate ArchiveUnpackFailed;
+        public event ArchiveUnpacker.ArchiveUnpackedDelegate ArchiveUnpacked;
+        public event ArchiveUnpacker.ArchiveUnpackProgressDelegate ArchiveUnpackProgress;
+        public event ArchiveUnpacker.ArchiveUnpackFailedDelegate ArchiveUnpackFailed;
 
         public void Init(string archivePath, string targetDirectory)
         {

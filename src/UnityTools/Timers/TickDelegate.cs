@@ -1,0 +1,7 @@
+namespace UnityTools.Timers
+{
+	/// <summary>
+	/// Called when a timer ticks.
+	/// </summary>
+	public delegate void TickDelegate();
+}

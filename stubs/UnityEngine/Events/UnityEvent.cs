@@ -1,0 +1,71 @@
+// Stand-in for UnityEngine.Events (UnityEvent, UnityEvent<T0>, UnityAction): a serializable list of listeners, called in order.
+// The example wires a scene's "persistent" calls with AddListener; Instantiate copies the list and re-binds it to the clones.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+	public delegate void UnityAction();
+
+	public delegate void UnityAction<T0>(T0 arg0);
+
+	[Serializable]
+	public abstract class UnityEventBase
+	{
+		public abstract void RemoveAllListeners();
+	}
+
+	[Serializable]
+	public class UnityEvent : UnityEventBase
+	{
+		[SerializeField] List<UnityAction> m_Calls = new List<UnityAction>();
+
+		public void AddListener(UnityAction call)
+		{
+			m_Calls.Add(call);
+		}
+
+		public void RemoveListener(UnityAction call)
+		{
+			m_Calls.Remove(call);
+		}
+
+		public override void RemoveAllListeners()
+		{
+			m_Calls.Clear();
+		}
+
+		public void Invoke()
+		{
+			foreach (UnityAction call in m_Calls.ToArray())
+				call();
+		}
+	}
+
+	[Serializable]
+	public class UnityEvent<T0> : UnityEventBase
+	{
+		[SerializeField] List<UnityAction<T0>> m_Calls = new List<UnityAction<T0>>();
+
+		public void AddListener(UnityAction<T0> call)
+		{
+			m_Calls.Add(call);
+		}
+
+		public void RemoveListener(UnityAction<T0> call)
+		{
+			m_Calls.Remove(call);
+		}
+
+		public override void RemoveAllListeners()
+		{
+			m_Calls.Clear();
+		}
+
+		public void Invoke(T0 arg0)
+		{
+			foreach (UnityAction<T0> call in m_Calls.ToArray())
+				call(arg0);
+		}
+	}
+}

@@ -1,0 +1,29 @@
+// Stand-in for UnityEngine.Time (Unity engine): a fixed frame step set by the example.
+namespace UnityEngine
+{
+	public static class Time
+	{
+		static float frameStep = 1f / 30f;
+
+		public static float deltaTime { get; private set; } = 1f / 30f;
+		public static float time { get; private set; }
+
+		public static float realtimeSinceStartup
+		{
+			get { return time; }
+		}
+
+		/// <summary>Stand-in only: the length of one frame.</summary>
+		public static float FrameStep
+		{
+			get { return frameStep; }
+			set { frameStep = value; deltaTime = value; }
+		}
+
+		internal static void BeginFrame()
+		{
+			deltaTime = frameStep;
+			time += frameStep;
+		}
+	}
+}
