@@ -40,7 +40,7 @@ namespace Game
 				{ "scene", sceneName },
 			};
 			
-			Analytics.CustomEvent("App Start", parameters);
+			Analytics.CustomEvent("Scene Loaded", parameters);
 		}
 	}
 }

@@ -37,7 +37,7 @@ namespace Game
 					App.Instance.ScenesHistory.Pop();
 				}
 			}
-			App.Instance.LoadScene(sceneName);
+			App.Instance.LoadScene(sceneName, false);
 		}
 
 		public void Awake()

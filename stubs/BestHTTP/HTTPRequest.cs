@@ -47,6 +47,13 @@ namespace BestHTTP
 		bool streamEnded, deliveryQueued, progressQueued;
 		long downloaded;
 		long downloadLength = -1;
+		static int running;
+
+		/// <summary>Stand-in only: the number of transfers still running on other threads.</summary>
+		public static int Running
+		{
+			get { return Volatile.Read(ref running); }
+		}
 
 		public HTTPRequest(Uri uri, HTTPMethods methodType)
 		{
@@ -94,7 +101,18 @@ namespace BestHTTP
 			State = HTTPRequestStates.Processing;
 			abortSource = new CancellationTokenSource();
 			CancellationToken token = abortSource.Token;
-			Task.Run(() => Run(token));
+			Interlocked.Increment(ref running);
+			Task.Run(async () =>
+			{
+				try
+				{
+					await Run(token);
+				}
+				finally
+				{
+					Interlocked.Decrement(ref running);
+				}
+			});
 			return this;
 		}
 

@@ -21,6 +21,9 @@ namespace UnityEngine
 		/// <summary>Runs before the behaviours' Update each frame (input, physics and event-system stand-ins hook in here).</summary>
 		public static event Action EarlyUpdate;
 
+		/// <summary>While this returns true (work runs on other threads), each frame also lasts its length in real time.</summary>
+		public static Func<bool> RealTimeWhile;
+
 		/// <summary>Exceptions thrown by the project's callbacks; Unity logs them and goes on, and so does the stand-in.</summary>
 		public static readonly List<Exception> Errors = new List<Exception>();
 
@@ -85,6 +88,19 @@ namespace UnityEngine
 			Errors.Clear();
 		}
 
+		/// <summary>The scene's root objects.</summary>
+		public static List<GameObject> RootObjects()
+		{
+			return Roots();
+		}
+
+		/// <summary>Ends the run as Unity does when it quits: OnApplicationQuit to every live behaviour.</summary>
+		public static void Quit()
+		{
+			foreach (Component c in LiveBehaviours())
+				Call(c, "OnApplicationQuit");
+		}
+
 		/// <summary>Runs one frame of Time.deltaTime seconds.</summary>
 		public static void Step()
 		{
@@ -105,13 +121,15 @@ namespace UnityEngine
 			RunCoroutines(true);
 			RunDestroys();
 			SceneManagement.SceneManager.RunPendingLoads();
+			if (RealTimeWhile != null && RealTimeWhile())
+				System.Threading.Thread.Sleep((int)(Time.deltaTime * 1000f));
 		}
 
 		/// <summary>Runs frames for the given number of seconds.</summary>
 		public static void Run(float seconds)
 		{
 			int frames = Math.Max(1, (int)Math.Round(seconds / Time.deltaTime));
-			for (int i = 0; i < frames && !Application.quitRequested; i++)
+			for (int i = 0; i < frames && !Application.QuitRequested; i++)
 				Step();
 		}
 

@@ -73,8 +73,11 @@ namespace UnityEngine
 			return result;
 		}
 
+		/// <summary>As Unity's SendMessage: nothing reaches an object that is inactive (e.g. hidden since the mouse went down).</summary>
 		static void Send(GameObject target, string message)
 		{
+			if (!target.activeInHierarchy)
+				return;
 			foreach (MonoBehaviour behaviour in target.GetComponents<MonoBehaviour>())
 				if (!behaviour.destroyed)
 					Engine.Call(behaviour, message);

@@ -14,13 +14,13 @@ namespace UnityEngine
 		public Vector2 anchorMin
 		{
 			get { return m_AnchorMin; }
-			set { m_AnchorMin = value; Changed(); }
+			set { Rect before = rect; m_AnchorMin = value; Changed(before); }
 		}
 
 		public Vector2 anchorMax
 		{
 			get { return m_AnchorMax; }
-			set { m_AnchorMax = value; Changed(); }
+			set { Rect before = rect; m_AnchorMax = value; Changed(before); }
 		}
 
 		public Vector2 anchoredPosition
@@ -32,13 +32,13 @@ namespace UnityEngine
 		public Vector2 sizeDelta
 		{
 			get { return m_SizeDelta; }
-			set { m_SizeDelta = value; Changed(); }
+			set { Rect before = rect; m_SizeDelta = value; Changed(before); }
 		}
 
 		public Vector2 pivot
 		{
 			get { return m_Pivot; }
-			set { m_Pivot = value; Changed(); }
+			set { Rect before = rect; m_Pivot = value; Changed(before); }
 		}
 
 		public Vector2 offsetMin
@@ -46,10 +46,11 @@ namespace UnityEngine
 			get { return m_AnchoredPosition - Vector2.Scale(m_SizeDelta, m_Pivot); }
 			set
 			{
+				Rect before = rect;
 				Vector2 offset = value - offsetMin;
 				m_SizeDelta -= offset;
 				m_AnchoredPosition += Vector2.Scale(offset, Vector2.one - m_Pivot);
-				Changed();
+				Changed(before);
 			}
 		}
 
@@ -58,10 +59,11 @@ namespace UnityEngine
 			get { return m_AnchoredPosition + Vector2.Scale(m_SizeDelta, Vector2.one - m_Pivot); }
 			set
 			{
+				Rect before = rect;
 				Vector2 offset = value - offsetMax;
 				m_SizeDelta += offset;
 				m_AnchoredPosition += Vector2.Scale(offset, m_Pivot);
-				Changed();
+				Changed(before);
 			}
 		}
 
@@ -126,10 +128,12 @@ namespace UnityEngine
 				corners[i] = TransformPoint(corners[i]);
 		}
 
-		void Changed()
+		/// <summary>As in Unity, OnRectTransformDimensionsChange only when the rect really changed.</summary>
+		void Changed(Rect before)
 		{
 			hasChanged = true;
-			Engine.RectChanged(this);
+			if (rect != before)
+				Engine.RectChanged(this);
 		}
 	}
 }

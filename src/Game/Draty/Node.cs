@@ -501,6 +501,7 @@ namespace Game.Draty
             {
                 line.UpdateNodePosition(this);
             }
+            GameController.Instance.Gui.UpdateNetworkPrice();
         }
     }
 }

@@ -63,7 +63,7 @@ namespace UnityTools.IO
         {
             if (thread != null)
             {
-                thread.Abort();
+                unpacking = false; // the worker stops before its next entry (Thread.Abort throws on .NET)
                 thread.Join();
                 thread = null;
 
@@ -124,7 +124,7 @@ namespace UnityTools.IO
                 {
                     zf.Password = password;
                 }
-                for (int i = 0; i < zf.Count; i++)
+                for (int i = 0; i < zf.Count && unpacking; i++)
                 {
                     ZipEntry entry = zf[i];
 

@@ -341,7 +341,7 @@ namespace UnityTools.UI
 				}
 			}
 
-			float totalWidth = positionCorrector * position + marginLeft;
+			float totalWidth = positionCorrector * position + (positionCorrector > 0 ? marginRight : marginLeft);
 
 			if (minWidth > 0)
 			{

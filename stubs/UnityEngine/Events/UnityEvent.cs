@@ -18,7 +18,22 @@ namespace UnityEngine.Events
 	[Serializable]
 	public class UnityEvent : UnityEventBase
 	{
+		[Serializable]
+		class PersistentCall
+		{
+			public Object target;
+			public string method;
+			public object argument;
+		}
+
 		[SerializeField] List<UnityAction> m_Calls = new List<UnityAction>();
+		[SerializeField] List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
+
+		/// <summary>Stand-in only: a call set up in the scene, as Unity's inspector does, with one constant argument.</summary>
+		public void AddPersistentListener(Object target, string method, object argument)
+		{
+			m_PersistentCalls.Add(new PersistentCall { target = target, method = method, argument = argument });
+		}
 
 		public void AddListener(UnityAction call)
 		{
@@ -37,6 +52,8 @@ namespace UnityEngine.Events
 
 		public void Invoke()
 		{
+			foreach (PersistentCall call in m_PersistentCalls.ToArray())
+				call.target.GetType().GetMethod(call.method).Invoke(call.target, new[] { call.argument });
 			foreach (UnityAction call in m_Calls.ToArray())
 				call();
 		}

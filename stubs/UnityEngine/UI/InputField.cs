@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.UI.InputField (Unity UI): text (shown in textComponent, placeholder while empty) with
 // onValueChanged; a click or selection focuses it, and losing focus (DeactivateInputField) sends onEndEdit.
-// No keyboard here: the example sets text while the field is focused, then deactivates it.
+// No keyboard here: the example sets text while the field is focused, then deactivates it. On Android and iOS a
+// focused field shows the on-screen keyboard (TouchScreenKeyboard.visible) and losing focus hides it.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -85,6 +86,8 @@ namespace UnityEngine.UI
 			if (!IsActive() || !IsInteractable())
 				return;
 			m_AllowInput = true;
+			if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)
+				TouchScreenKeyboard.visible = true;
 			if (EventSystem.current != null && EventSystem.current.currentSelectedGameObject != gameObject && !EventSystem.current.alreadySelecting)
 				EventSystem.current.SetSelectedGameObject(gameObject);
 		}
@@ -94,6 +97,7 @@ namespace UnityEngine.UI
 			if (!m_AllowInput)
 				return;
 			m_AllowInput = false;
+			TouchScreenKeyboard.visible = false;
 			m_OnEndEdit.Invoke(m_Text);
 		}
 
