@@ -5,6 +5,7 @@ using System.Text;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using ZenFulcrum.EmbeddedBrowser;
 
 namespace Example
 {
@@ -64,6 +65,9 @@ namespace Example
 					case "type":
 						Type(w[1], line.Trim().Substring(line.Trim().IndexOf(w[1], 4) + w[1].Length).Trim());
 						break;
+					case "js":
+						Js(w[1], w.Length > 2 ? w[2] : null);
+						break;
 					case "print":
 						Console.Write(Print(w.Length > 1 ? line.Trim().Substring(6) : null));
 						break;
@@ -82,9 +86,11 @@ namespace Example
 		static GameObject Find(string nameOrPath)
 		{
 			GameObject go = GameObject.Find(nameOrPath);
-			// Objects that share a name (e.g. cloned labels) can be named by the text they show.
+			// Objects that share a name (e.g. cloned labels and menu buttons) can be named by the text or icon they show.
 			if (go == null)
 				go = Array.Find(UnityEngine.Object.FindObjectsOfType<Text>(), t => t.text == nameOrPath)?.gameObject;
+			if (go == null)
+				go = Array.Find(UnityEngine.Object.FindObjectsOfType<Image>(), i => i.sprite != null && i.sprite.name == nameOrPath)?.gameObject;
 			if (go == null)
 				Console.WriteLine("not found: " + nameOrPath);
 			return go;
@@ -123,6 +129,15 @@ namespace Example
 				Engine.Step();
 			}
 			Input.SetTouches();
+			Engine.Step();
+		}
+
+		/// <summary>Calls a function that the page in the embedded browser calls (e.g. dataPrivacyClicked, openUrl).</summary>
+		static void Js(string function, string argument)
+		{
+			foreach (Browser browser in UnityEngine.Object.FindObjectsOfType<Browser>())
+				if (browser.Url != null && !browser.Url.EndsWith("boot.html"))
+					browser.CallFunction(function, argument == null ? new JSONNode[0] : new JSONNode[] { argument });
 			Engine.Step();
 		}
 

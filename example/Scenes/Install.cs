@@ -16,7 +16,7 @@ namespace Example
 		[ScreenPrefab]
 		static UnityTools.Screens.Screen InstallScreenPrefab()
 		{
-			InstallScreen screen = Ui<InstallScreen>("InstallScreen", null);
+			InstallScreen screen = Ui<InstallScreen>("InstallScreen", null, 1f, 1f);
 			screen.infoText = Label("InfoText", screen.transform, "", 600f, 200f);
 			return Prefab(screen);
 		}

@@ -96,7 +96,7 @@ namespace Example
 		[ScreenPrefab]
 		static UnityTools.Screens.Screen MainScreenPrefab()
 		{
-			MainScreen screen = Ui<MainScreen>("MainScreen", null);
+			MainScreen screen = Ui<MainScreen>("MainScreen", null, 1f, 1f);
 			Transform root = screen.transform;
 			screen.backButton = BackButton("BackButton", root, screen.BackButtonHandler).gameObject;
 			screen.backButtonPhone = BackButton("BackButtonPhone", root, screen.BackButtonHandler).gameObject;
@@ -114,6 +114,8 @@ namespace Example
 			Set(info, "closeButton", Button("CloseButton", info.transform, info.CloseButtonClickHandler, "x", 40f, 40f).gameObject);
 
 			screen.logo = Ui<Logo>("Logo", root, 80f, 80f).gameObject;
+			screen.logo.AddComponent<Image>();
+			screen.logo.AddComponent<Button>().onClick.AddListener(Game.App.Instance.OpenHomepageScreen);
 			screen.logo.GetComponent<Logo>().squares = new Transform[] { Ui("Square1", screen.logo.transform, 30f, 30f), Ui("Square2", screen.logo.transform, 30f, 30f) };
 
 			NavigationPanel navigation = Ui<NavigationPanel>("NavigationPanel", root, 600f, 40f);
@@ -141,6 +143,7 @@ namespace Example
 			screen.menu = SideMenu(root, fullscreen, screen.backButton);
 			screen.menuPhone = PhoneMenu(screen, root);
 			Tools(root);
+			Filters(root);
 			return Prefab(screen);
 		}
 
@@ -196,6 +199,24 @@ namespace Example
 			return menu;
 		}
 	
+		static void Filters(Transform root)
+		{
+			FilterPanel panel = Ui<FilterPanel>("FilterPanel", root, 300f, 400f);
+			panel.filterPanelButton = Button("FilterButton", root, panel.FilterButtonClickHandler, "Filtr");
+			panel.filterPanelButton.gameObject.AddComponent<FilterButton>();
+			panel.content = Ui("Content", panel.transform);
+			panel.switchButtonPrefab = Button("FilterSwitchButton", panel.content, null, null, 280f, 50f).gameObject.AddComponent<FilterSwitchButton>();
+			panel.switchButtonPrefab.GetComponent<Button>().onClick.AddListener(panel.switchButtonPrefab.ClickHandler);
+			panel.switchButtonPrefab.icon = panel.switchButtonPrefab.GetComponent<Image>();
+			panel.switchButtonPrefab.text = Label("Text", panel.switchButtonPrefab.transform);
+		}
+
+		[Scene("Homepage")]
+		static void Homepage()
+		{
+			Node<Camera>("Main Camera").tag = "MainCamera";
+		}
+
 		/// <summary>Quality and debug tools and device helpers of the screen (jobs A16, A17).</summary>
 		static void Tools(Transform root)
 		{
@@ -231,7 +252,7 @@ namespace Example
 		[ScreenPrefab]
 		static UnityTools.Screens.Screen GameScreenPrefab()
 		{
-			GameScreen screen = Ui<GameScreen>("GameScreen", null);
+			GameScreen screen = Ui<GameScreen>("GameScreen", null, 1f, 1f);
 			Set(screen, "gameContainer", Ui<GameContainer>("GameContainer", screen.transform));
 			Set(screen.transform.Find("GameContainer").GetComponent<GameContainer>(), "gamePrefabs", BuildAll<GameView>(typeof(GameViewPrefabAttribute)));
 			BackButton("BackButton", screen.transform, screen.BackButtonHandler);
@@ -252,7 +273,7 @@ namespace Example
 
 		static UnityTools.Screens.Screen Homepage(string name)
 		{
-			HomepageScreen screen = Ui<HomepageScreen>(name, null);
+			HomepageScreen screen = Ui<HomepageScreen>(name, null, 1f, 1f);
 			screen.topPanel = Ui<TopPanel>("TopPanel", screen.transform, 0f, 80f);
 			ResponsiveGridContent grid = Ui<ResponsiveGridContent>("Grid", screen.transform);
 			string[] items = { "Mesto", "OAplikaci", "Napoveda", "Domacnost" };

@@ -46,6 +46,9 @@ namespace Example
 			tower.description = "Rozhledna stojí za věží.";
 			Building(city, new Vector3(0f, 6f, 5f), new Vector3(6f, 12f, 6f));
 			Node("PanLimits", null, typeof(BoxCollider), typeof(MoveCameraControlLimits)).transform.localScale = new Vector3(100f, 1f, 80f);
+			Node<FilterObject>("Trafostanice", plant.transform).caption = "Energetika";
+			Node<FilterObject>("Stožár", city).caption = "Vedení";
+			Node<FilterConfig>("FilterConfig").options.Add(new FilterConfig.FilterConfigOption("Vedení", false));
 			Labels();
 			Pylons();
 			Set(CityCamera(main).gameObject.AddComponent<MoveCameraControl>(), "target", Node("PanTarget").transform);

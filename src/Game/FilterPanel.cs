@@ -108,7 +108,22 @@ namespace Game
 				this.filterPanelButton.gameObject.SetActive(false);
 				return;
 			}
-			this.filterPanelButton.gameObject.SetActive(false);
+			Dictionary<string, List<FilterObject>> layers = new Dictionary<string, List<FilterObject>>();
+			foreach (FilterObject filterObject in filterObjects)
+			{
+				if (!layers.ContainsKey(filterObject.caption))
+				{
+					layers[filterObject.caption] = new List<FilterObject>();
+				}
+				layers[filterObject.caption].Add(filterObject);
+			}
+			FilterConfig config = FindObjectOfType<FilterConfig>();
+			foreach (KeyValuePair<string, List<FilterObject>> layer in layers)
+			{
+				bool visible = config == null || !config.options.Exists(option => option.caption == layer.Key && !option.visible);
+				CreateSwitchButton(layer.Key, layer.Value, visible);
+			}
+			this.filterPanelButton.gameObject.SetActive(true);
 		}
 		
 		#region MonoBehaviour

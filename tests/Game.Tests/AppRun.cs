@@ -16,9 +16,9 @@ namespace Game.Tests
 			Console.SetOut(output);
 			string data = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 			string[] all = new string[args.Length + 2];
-			args.CopyTo(all, 0);
-			all[args.Length] = "--data";
-			all[args.Length + 1] = data;
+			all[0] = "--data"; // a --data given by the caller comes later and wins
+			all[1] = data;
+			args.CopyTo(all, 2);
 			Program.Start(all);
 		}
 

@@ -24,10 +24,12 @@ namespace Game.Tests
 
 	public class LibraryTests
 	{
-		/// <summary>Starts the example on the empty DemoAnchors scene, then builds, as a scene load does, an event system and a canvas with the test's objects.</summary>
+		/// <summary>Starts the example (mouse released, no touches) on the empty DemoAnchors scene, then builds, as a scene load does, an event system and a canvas with the test's objects.</summary>
 		static void Start(Action<Transform> build, params string[] options)
 		{
 			List<string> args = new List<string>(options) { "--scene", "DemoAnchors" };
+			Input.SetMouse(Vector3.zero, false);
+			Input.SetTouches();
 			AppRun.Start(args.ToArray());
 			Engine.Build(() =>
 			{
@@ -41,6 +43,7 @@ namespace Game.Tests
 			return text.Split(part).Length - 1;
 		}
 
+		/// <summary>A screen as the app's screens are: it reports itself initialized at once.</summary>
 		public class TestScreen : Screen
 		{
 			public override void Init(ScreenManager manager, OpenScreenParams openParams, float width, float height)
@@ -50,6 +53,7 @@ namespace Game.Tests
 			}
 		}
 
+		/// <summary>BottomUpAnimatedPopup is abstract: a project's popup derives from it.</summary>
 		public class SlidePopup : BottomUpAnimatedPopup
 		{
 		}
@@ -79,9 +83,9 @@ namespace Game.Tests
 			Image main = GameObject.Find("Main").GetComponent<Image>(), to = GameObject.Find("To").GetComponent<Image>();
 			Slider slider = GameObject.Find("Slider").GetComponent<Slider>();
 			Assert.InRange(slider.value, 0.1f, 1f);
-			Assert.NotEqual(to.color, main.color);
+			Assert.False(to.color == main.color);
 			AppRun.Do("wait 5");
-			Assert.Equal(to.color, main.color);
+			Assert.True(to.color == main.color);
 			Assert.Equal(5f, slider.value);
 			Assert.Empty(Engine.Errors);
 		}
