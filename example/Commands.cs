@@ -177,6 +177,9 @@ namespace Example
 			Text text = t.GetComponent<Text>();
 			if (text != null && !string.IsNullOrEmpty(text.text))
 				output.Append(" \"").Append(text.text.Replace("\n", "\\n")).Append('"');
+			Image image = t.GetComponent<Image>();
+			if (image != null && image.sprite != null)
+				output.Append(" [sprite ").Append(image.sprite.name).Append(']');
 			Slider slider = t.GetComponent<Slider>();
 			if (slider != null)
 				output.Append(" [slider ").Append(slider.value.ToString("0.##", CultureInfo.InvariantCulture)).Append(']');
