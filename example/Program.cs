@@ -29,6 +29,10 @@ namespace Example
 			CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
 			CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 			Engine.Reset();
+			Input.SetMouse(Vector3.zero, false);
+			Input.SetTouches();
+			Input.acceleration = new Vector3(0f, 0f, -1f);
+			Microphone.SetLevel(0f);
 			Scenes.UsingObb = false;
 			// Unity's frames take real time: so do ours while downloads or unpacking run on other threads
 			Engine.RealTimeWhile = () => BestHTTP.HTTPRequest.Running > 0 || Engine.RootObjects().Exists(o => o.name == "ZipUnpackerBehaviour");

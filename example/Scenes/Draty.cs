@@ -35,12 +35,12 @@ namespace Example
 		}
 
 		/// <summary>Pins a rect to a point of its parent (anchor = pivot) at an offset.</summary>
-		static RectTransform Pin(Component c, float ax, float ay, float x, float y)
+		static T Pin<T>(T c, float ax, float ay, float x, float y) where T : Component
 		{
 			RectTransform r = (RectTransform)c.transform;
 			r.anchorMin = r.anchorMax = r.pivot = new Vector2(ax, ay);
 			r.anchoredPosition = new Vector2(x, y);
-			return r;
+			return c;
 		}
 
 		/// <summary>A strip along the top of the parent.</summary>
@@ -69,18 +69,16 @@ namespace Example
 			GUI gui = Ui<GUI>("GUI", view.transform);
 			RectTransform strip = TopStrip(Ui<Image>("TopStrip", gui.transform).rectTransform, 45f);
 			Pin(Button("Back", strip, view.TopMenuBack, "Zpět", 100f, 40f), 0f, 0.5f, 5f, 0f);
-			Set(gui, "TotalPrice", Pin(Label("TotalPrice", strip), 0f, 0.5f, 120f, 0f).GetComponent<Text>());
-			Set(gui, "ConnectedAccessPoints", Pin(Label("ConnectedAccessPoints", strip, "", 100f), 0f, 0.5f, 330f, 0f).GetComponent<Text>());
-			Set(gui, "Time", Pin(Label("Time", strip, "", 100f), 0f, 0.5f, 440f, 0f).GetComponent<Text>());
+			Set(gui, "TotalPrice", Pin(Label("TotalPrice", strip), 0f, 0.5f, 120f, 0f));
+			Set(gui, "ConnectedAccessPoints", Pin(Label("ConnectedAccessPoints", strip, "", 100f), 0f, 0.5f, 330f, 0f));
+			Set(gui, "Time", Pin(Label("Time", strip, "", 100f), 0f, 0.5f, 440f, 0f));
 			Pin(Button("HowToPlayPopup", strip, gui.HowToPlayBtnHandler, "Jak hrát"), 1f, 0.5f, -180f, 0f);
-			Button finish = Button("Finish", strip, gui.FinishGameBtnHandler, "Hotovo");
-			Set(gui, "FinishGameBtn", finish);
-			Pin(finish, 1f, 0.5f, -5f, 0f);
+			Set(gui, "FinishGameBtn", Pin(Button("Finish", strip, gui.FinishGameBtnHandler, "Hotovo"), 1f, 0.5f, -5f, 0f));
 			string[] groups = { "dragMode", "voltage" };
 			string[][] toggles = { new[] { "dragModeLine", "dragModeMove" }, new[] { "voltage04kV", "voltage22kV", "voltage110kV" } };
 			for (int g = 0; g < 2; g++)
 			{
-				ToggleGroup group = Pin(Ui<ToggleGroup>(groups[g], strip, 200f, 40f), 0.5f, 0.5f, g * 250f - 100f, 0f).GetComponent<ToggleGroup>();
+				ToggleGroup group = Pin(Ui<ToggleGroup>(groups[g], strip, 200f, 40f), 0.5f, 0.5f, g * 250f - 100f, 0f);
 				Set(gui, groups[g], group);
 				for (int i = 0; i < toggles[g].Length; i++)
 				{
@@ -112,7 +110,7 @@ namespace Example
 			menu.gameObject.AddComponent<Image>();
 			Set(menu, "titleBG", TopStrip(Ui<Image>("TitleBG", menu.transform).rectTransform, 60f));
 			Set(menu, "title", TopStrip(Label("Title", menu.transform, "Dráty").rectTransform, 40f));
-			Set(menu, "subTitle", Pin(Label("SubTitle", menu.transform, "Postavte elektrickou síť", 400f), 0.5f, 1f, 0f, -100f));
+			Set(menu, "subTitle", Pin(Label("SubTitle", menu.transform, "Postavte elektrickou síť", 400f), 0.5f, 1f, 0f, -100f).rectTransform);
 			for (int i = 1; i <= 3; i++)
 				Pin(DratyButton("Level" + i, menu.transform, menu, "OpenLevel", "level" + i, "Úroveň " + i), 0.5f, 0.5f, 0f, 120f - 60f * i);
 			Pin(Button("HowToPlayMenu", menu.transform, menu.HowToPlay, "Jak hrát"), 0.5f, 0.5f, 0f, -130f);
@@ -134,7 +132,7 @@ namespace Example
 			TopScore top = Ui<TopScore>("TopScore", view.transform);
 			top.gameObject.AddComponent<Image>();
 			Label("Title", top.transform, "Nejlepší výsledky");
-			string[] columns = { "names", "prizes", "times" };
+			string[] columns = { "name", "prize", "time" };
 			for (int level = 1; level <= 3; level++)
 			{
 				Transform table = Ui("Level" + level, top.transform, 600f, 250f);
@@ -143,10 +141,10 @@ namespace Example
 				{
 					Transform line = Ui("Row" + row, table, 600f, 40f);
 					for (int c = 0; c < 3; c++)
-						cells[c][row] = Label(columns[c].Substring(0, columns[c].Length - 1), line);
+						cells[c][row] = Label(columns[c], line);
 				}
 				for (int c = 0; c < 3; c++)
-					Set(top, columns[c] + level, cells[c]);
+					Set(top, columns[c] + "s" + level, cells[c]);
 			}
 			GameObject dialog = Ui<Image>("NewRecordDialog", top.transform, 500f, 300f).gameObject;
 			Set(top, "newHighScoreDialog", dialog);
@@ -159,7 +157,7 @@ namespace Example
 			Pin(Button("Close", top.transform, top.Close, "Zavřít"), 1f, 1f, -5f, -5f);
 
 			// The tutorial sits in the bottom right corner (360 x 410, scaled down on small screens).
-			Tutorial tutorial = Pin(Ui<Tutorial>("Tutorial", view.transform, 360f, 410f), 1f, 0f, -10f, 10f).GetComponent<Tutorial>();
+			Tutorial tutorial = Pin(Ui<Tutorial>("Tutorial", view.transform, 360f, 410f), 1f, 0f, -10f, 10f);
 			GameObject[] steps = new GameObject[DratyTutorialTexts.Length];
 			for (int i = 0; i < steps.Length; i++)
 			{

@@ -40,7 +40,7 @@ namespace Example
 			app.browserPrefab = Prefab(Node<Browser>("Browser"));
 
 			Transform background = Node<Canvas>("BackgroundCanvas", app.transform).transform;
-			Ui<Image>("Background", background);
+			Ui<Image>("Background", background).raycastTarget = false;
 
 			CanvasScaler scaler = Node<CanvasScaler>("CanvasUI", app.transform);
 			Transform canvas = scaler.transform;
