@@ -61,7 +61,9 @@ namespace Example
 						Application.SetPersistentDataPath(Path.GetFullPath(value));
 						break;
 					case "--obb-server":
-						Game.InstallScreen.ObbServerPrefix = value; Scenes.UsingObb = true; break;
+						Game.InstallScreen.ObbServerPrefix = value;
+						Scenes.UsingObb = true;
+						break;
 					case "--scene":
 						scene = value;
 						break;

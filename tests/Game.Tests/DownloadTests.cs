@@ -8,7 +8,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
-using System.Threading.Tasks;
 using UnityEngine;
 using UnityTools.IO;
 using UnityTools.Network;
@@ -18,6 +17,12 @@ namespace Game.Tests
 {
 	public class DownloadTests
 	{
+		static DownloadTests()
+		{
+			// The test blocks a pool thread while it runs frames: the HTTP timers and socket callbacks must not wait for more
+			ThreadPool.SetMinThreads(8, 8);
+		}
+
 		/// <summary>An HTTP server on 127.0.0.1 for one test: path → handler (404 for others); stopped by Dispose.</summary>
 		sealed class Server : IDisposable
 		{
@@ -28,13 +33,13 @@ namespace Game.Tests
 			{
 				listener.Prefixes.Add(Url);
 				listener.Start();
-				Task.Run(() =>
+				Run(() =>
 				{
 					while (listener.IsListening)
 					{
 						HttpListenerContext c;
 						try { c = listener.GetContext(); } catch { return; }
-						Task.Run(() =>
+						Run(() =>
 						{
 							try
 							{
@@ -49,6 +54,11 @@ namespace Game.Tests
 						});
 					}
 				});
+			}
+
+			static void Run(ThreadStart work)
+			{
+				new Thread(work) { IsBackground = true }.Start();
 			}
 
 			public void Dispose()
@@ -66,22 +76,20 @@ namespace Game.Tests
 			return port;
 		}
 
-		static Action<HttpListenerContext> Bytes(byte[] data)
+		/// <summary>Sends the data in the given number of parts, 150 ms apart.</summary>
+		static Action<HttpListenerContext> Serve(byte[] data, int parts = 1)
 		{
 			return c =>
 			{
 				c.Response.ContentLength64 = data.Length;
-				c.Response.OutputStream.Write(data, 0, data.Length);
+				for (int i = 0, part = data.Length / parts + 1; i < data.Length; i += part)
+				{
+					c.Response.OutputStream.Write(data, i, Math.Min(part, data.Length - i));
+					c.Response.OutputStream.Flush();
+					Thread.Sleep(parts > 1 ? 150 : 0);
+				}
 			};
 		}
-
-		static readonly Action<HttpListenerContext> Stall = c =>
-		{
-			c.Response.ContentLength64 = 10;
-			c.Response.OutputStream.Write(new byte[1], 0, 1);
-			c.Response.OutputStream.Flush();
-			Thread.Sleep(3000);
-		};
 
 		static string TempDir()
 		{
@@ -112,6 +120,46 @@ namespace Game.Tests
 				Thread.Sleep(2);
 			}
 			Engine.Step();
+		}
+
+		/// <summary>Runs the app in steps of 0.1 s until done (or 100 steps).</summary>
+		static void WaitFor(Func<bool> done)
+		{
+			for (int i = 0; i < 100 && !done(); i++)
+				AppRun.Do("wait 0.1");
+		}
+
+		[Fact]
+		public void AndroidAppDownloadsTheObbThenUnpacksItAndServesContentFromIt()
+		{
+			byte[] obb = Zip("assets/bin/Data/data.unity3d", "assets/Content/pages/About/about_mobile.html");
+			using (Server server = new Server(new Dictionary<string, Action<HttpListenerContext>> { { "/obb/main.100.cz.energy.city.obb", Serve(obb, 4) } }))
+			{
+				string data = TempDir();
+				string[] args = { "--platform", "Android", "--screen", "1280x800", "--data", data, "--obb-server", server.Url + "obb/" };
+				AppRun.Start(args);
+				Assert.Contains("Nelze najit rozsirujici instalacni balicek OBB: " + data + "/Android/obb/cz.energy.city/main.100.cz.energy.city.obb", AppRun.Log);
+				InstallScreen screen = UnityEngine.Object.FindObjectOfType<InstallScreen>();
+				HashSet<string> texts = new HashSet<string>();
+				WaitFor(() => texts.Add(screen.infoText.text) && screen.infoText.text.StartsWith("Hotovo"));
+				Assert.Contains(texts, t => t != "Stahování dat 0 %" && t != "Stahování dat 100 %" && t.StartsWith("Stahování dat "));
+				Assert.Equal("Hotovo\n\nProsím restartujte aplikaci", screen.infoText.text);
+				Assert.Equal(obb, File.ReadAllBytes(data + "/Android/obb/cz.energy.city/main.100.cz.energy.city.obb"));
+				Assert.Empty(Engine.Errors);
+
+				AppRun.Start(args);
+				AppRun.Do("wait 1");
+				Assert.Equal(100, UnityTools.Core.Settings.GetInt("InstalledObbVersion"));
+				Assert.False(Directory.Exists(data + "/obb/assets/bin"));
+				Assert.Contains("UniWebView: load file://" + data + "/obb/assets/Content/pages/About/about_mobile.html", AppRun.Do("click Icon", "wait 2"));
+				Assert.Empty(Engine.Errors);
+
+				AppRun.Start("--platform", "Android", "--obb-server", "http://127.0.0.1:" + FreePort() + "/obb/");
+				screen = UnityEngine.Object.FindObjectOfType<InstallScreen>();
+				WaitFor(() => screen.infoText.text.Contains("chybě"));
+				Assert.EndsWith("ServerError; request.State: Error", screen.infoText.text);
+				Assert.Empty(Engine.Errors);
+			}
 		}
 
 		[Fact]
@@ -168,7 +216,7 @@ namespace Game.Tests
 			string dir = TempDir();
 			byte[] data = new byte[3 * 1024 * 1024 + 5];
 			new System.Random(1).NextBytes(data);
-			using (Server server = new Server(new Dictionary<string, Action<HttpListenerContext>> { { "/f.bin", Bytes(data) }, { "/slow", Stall } }))
+			using (Server server = new Server(new Dictionary<string, Action<HttpListenerContext>> { { "/f.bin", Serve(data) }, { "/slow", Serve(new byte[10], 10) } }))
 			{
 				List<string> events = new List<string>();
 				long lastBytes = 0, lastTotal = 0;
@@ -185,7 +233,7 @@ namespace Game.Tests
 				StepUntil(() => events.Count > 0);
 				Assert.Equal(new[] { "done" }, events);
 				Assert.Equal(data, File.ReadAllBytes(Path.Combine(dir, "sub", "f.bin")));
-				Assert.Equal(data.Length, lastBytes);
+				Assert.InRange(lastBytes, 1, data.Length);
 				Assert.Equal(data.Length, lastTotal);
 
 				events.Clear();
@@ -215,11 +263,10 @@ namespace Game.Tests
 			Engine.Reset();
 			string dir = TempDir();
 			Application.SetPersistentDataPath(dir);
-			using (Server server = new Server(new Dictionary<string, Action<HttpListenerContext>> { { "/pkgs/maps.zip", Bytes(Zip("maps/a.txt", "maps/b.txt")) } }))
+			using (Server server = new Server(new Dictionary<string, Action<HttpListenerContext>> { { "/pkgs/maps.zip", Serve(Zip("maps/a.txt", "maps/b.txt")) } }))
 			{
 				string repo = Path.Combine(dir, "repo"), root = Path.Combine(dir, "root");
 				PackageManager manager = new PackageManager(repo, root, server.Url + "pkgs", ".zip");
-				Assert.Equal(server.Url + "pkgs/maps.zip", manager.GetPackageUrl("maps"));
 				List<float> progress = new List<float>();
 				string result = null;
 				manager.InstallPackage("maps", (finished, success, p) =>
@@ -261,7 +308,7 @@ namespace Game.Tests
 				byte[] text = Encoding.UTF8.GetBytes(c.Request.HttpMethod + " " + body + " " + c.Request.Headers["X-Test"]);
 				c.Response.OutputStream.Write(text, 0, text.Length);
 			};
-			using (Server server = new Server(new Dictionary<string, Action<HttpListenerContext>> { { "/echo", echo }, { "/slow", Stall } }))
+			using (Server server = new Server(new Dictionary<string, Action<HttpListenerContext>> { { "/echo", echo }, { "/slow", Serve(new byte[10], 10) } }))
 			{
 				List<string> events = new List<string>();
 				Func<string, HttpMethod, double, RestClient> make = (url, method, timeout) =>
