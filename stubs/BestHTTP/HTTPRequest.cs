@@ -75,8 +75,6 @@ namespace BestHTTP
 		public OnRequestFinishedDelegate Callback { get; set; }
 		public OnDownloadProgressDelegate OnProgress { get; set; }
 		public HTTPRequestStates State { get; private set; }
-		public HTTPResponse Response { get; private set; }
-		public Exception Exception { get; private set; }
 
 		/// <summary>Adds a form field; the fields are sent as an application/x-www-form-urlencoded body.</summary>
 		public void AddField(string fieldName, string value)
@@ -123,7 +121,6 @@ namespace BestHTTP
 				return;
 			done = true;
 			State = HTTPRequestStates.Aborted;
-			Response = null;
 			if (abortSource != null)
 				abortSource.Cancel();
 			UnityEngine.Engine.Post(() =>
@@ -207,7 +204,7 @@ namespace BestHTTP
 						}
 					}
 				}
-				catch (Exception ex)
+				catch (Exception)
 				{
 					if (abortToken.IsCancellationRequested)
 						return; // Abort or Dispose: nothing more to report
@@ -216,7 +213,7 @@ namespace BestHTTP
 						state = HTTPRequestStates.ConnectionTimedOut;
 					else if (timeoutSource.IsCancellationRequested)
 						state = HTTPRequestStates.TimedOut;
-					QueueFinal(state, null, ex);
+					QueueFinal(state, null);
 				}
 			}
 		}
@@ -261,7 +258,7 @@ namespace BestHTTP
 				AddDownloaded(read);
 			}
 			response.Data = data.ToArray();
-			QueueFinal(HTTPRequestStates.Finished, response, null);
+			QueueFinal(HTTPRequestStates.Finished, response);
 		}
 
 		async Task ReadStreamed(Stream body, HTTPResponse response, CancellationToken token)
@@ -341,7 +338,6 @@ namespace BestHTTP
 				}
 				if (done)
 					return;
-				Response = response;
 				if (ended)
 				{
 					done = true;
@@ -354,7 +350,7 @@ namespace BestHTTP
 			});
 		}
 
-		void QueueFinal(HTTPRequestStates state, HTTPResponse response, Exception exception)
+		void QueueFinal(HTTPRequestStates state, HTTPResponse response)
 		{
 			UnityEngine.Engine.Post(() =>
 			{
@@ -362,8 +358,6 @@ namespace BestHTTP
 					return;
 				done = true;
 				State = state;
-				Response = response;
-				Exception = exception;
 				OnRequestFinishedDelegate callback = Callback;
 				if (callback != null)
 					callback(this, response);

@@ -19,13 +19,8 @@ public class UniWebView : MonoBehaviour
 	/// <summary>When set, UpdateFrame makes Frame cover this RectTransform on the screen.</summary>
 	public RectTransform ReferenceRectTransform { get; set; }
 
-	public Color BackgroundColor { get; private set; } = Color.white;
-
 	/// <summary>The last URL given to Load.</summary>
 	public string Url { get; private set; }
-
-	/// <summary>Whether Show was called more recently than Hide.</summary>
-	public bool Visible { get; private set; }
 
 	public void Load(string url)
 	{
@@ -36,7 +31,6 @@ public class UniWebView : MonoBehaviour
 
 	public void SetBackgroundColor(Color color)
 	{
-		BackgroundColor = color;
 	}
 
 	/// <summary>Sets Frame to the screen area of ReferenceRectTransform (origin top left, pixels).</summary>
@@ -55,21 +49,9 @@ public class UniWebView : MonoBehaviour
 
 	public void Show()
 	{
-		Visible = true;
 	}
 
 	public void Hide()
-	{
-		Visible = false;
-	}
-
-	/// <summary>Stops a pending load: OnPageFinished is not raised for it.</summary>
-	public void Stop()
-	{
-		loadPending = false;
-	}
-
-	public void CleanCache()
 	{
 	}
 

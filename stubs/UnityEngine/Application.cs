@@ -69,8 +69,8 @@ namespace UnityEngine
 			get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); }
 		}
 
-		/// <summary>Settable by the example (default: reachable through the local network).</summary>
-		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+		/// <summary>Always reachable through the local network.</summary>
+		public static NetworkReachability internetReachability { get; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 
 		public static int targetFrameRate { get; set; } = -1;
 

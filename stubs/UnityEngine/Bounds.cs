@@ -15,43 +15,14 @@ namespace UnityEngine
 			extentsValue = size * 0.5f;
 		}
 
-		public Vector3 center { get { return centerValue; } set { centerValue = value; } }
-		public Vector3 size { get { return extentsValue * 2f; } set { extentsValue = value * 0.5f; } }
-		public Vector3 extents { get { return extentsValue; } set { extentsValue = value; } }
-		public Vector3 min { get { return centerValue - extentsValue; } set { SetMinMax(value, max); } }
-		public Vector3 max { get { return centerValue + extentsValue; } set { SetMinMax(min, value); } }
-
-		public void SetMinMax(Vector3 min, Vector3 max)
-		{
-			extentsValue = (max - min) * 0.5f;
-			centerValue = min + extentsValue;
-		}
-
-		public bool Contains(Vector3 point)
-		{
-			Vector3 lo = min, hi = max;
-			return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
-		}
-
-		public void Encapsulate(Vector3 point)
-		{
-			SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
-		}
-
-		public void Encapsulate(Bounds bounds)
-		{
-			Encapsulate(bounds.min);
-			Encapsulate(bounds.max);
-		}
+		public Vector3 min { get { return centerValue - extentsValue; } }
+		public Vector3 max { get { return centerValue + extentsValue; } }
 
 		public bool Intersects(Bounds other)
 		{
 			Vector3 lo = min, hi = max, olo = other.min, ohi = other.max;
 			return lo.x <= ohi.x && hi.x >= olo.x && lo.y <= ohi.y && hi.y >= olo.y && lo.z <= ohi.z && hi.z >= olo.z;
 		}
-
-		public static bool operator ==(Bounds a, Bounds b) { return a.center == b.center && a.extents == b.extents; }
-		public static bool operator !=(Bounds a, Bounds b) { return !(a == b); }
 
 		public bool Equals(Bounds other)
 		{

@@ -55,16 +55,6 @@ namespace UnityEngine
 			get { return new Rect(viewport.x * Screen.width, viewport.y * Screen.height, viewport.width * Screen.width, viewport.height * Screen.height); }
 		}
 
-		public int pixelWidth
-		{
-			get { return (int)pixelRect.width; }
-		}
-
-		public int pixelHeight
-		{
-			get { return (int)pixelRect.height; }
-		}
-
 		public float aspect
 		{
 			get

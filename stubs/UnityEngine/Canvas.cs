@@ -37,14 +37,12 @@ namespace UnityEngine
 		public RenderMode renderMode
 		{
 			get { return m_RenderMode; }
-			set { m_RenderMode = value; FitToScreen(); }
 		}
 
 		/// <summary>Screen Space - Camera canvases are laid out like overlay ones here: world units are screen pixels.</summary>
 		public Camera worldCamera
 		{
 			get { return m_Camera; }
-			set { m_Camera = value; }
 		}
 
 		public float scaleFactor
@@ -66,7 +64,6 @@ namespace UnityEngine
 		public int sortingOrder
 		{
 			get { return m_SortingOrder; }
-			set { m_SortingOrder = value; }
 		}
 
 		public bool isRootCanvas
@@ -167,19 +164,16 @@ namespace UnityEngine
 		public bool interactable
 		{
 			get { return m_Interactable; }
-			set { m_Interactable = value; }
 		}
 
 		public bool blocksRaycasts
 		{
 			get { return m_BlocksRaycasts; }
-			set { m_BlocksRaycasts = value; }
 		}
 
 		public bool ignoreParentGroups
 		{
 			get { return m_IgnoreParentGroups; }
-			set { m_IgnoreParentGroups = value; }
 		}
 	}
 

@@ -16,27 +16,12 @@ namespace UnityEngine
 			Write("", message);
 		}
 
-		public static void Log(object message, Object context)
-		{
-			Write("", message);
-		}
-
 		public static void LogWarning(object message)
 		{
 			Write("Warning: ", message);
 		}
 
-		public static void LogWarning(object message, Object context)
-		{
-			Write("Warning: ", message);
-		}
-
 		public static void LogError(object message)
-		{
-			Write("Error: ", message);
-		}
-
-		public static void LogError(object message, Object context)
 		{
 			Write("Error: ", message);
 		}
@@ -50,29 +35,10 @@ namespace UnityEngine
 		{
 			Write("Warning: ", string.Format(format, args));
 		}
-
-		public static void LogErrorFormat(string format, params object[] args)
-		{
-			Write("Error: ", string.Format(format, args));
-		}
-
-		public static void LogException(Exception exception)
-		{
-			Write("Error: ", exception);
-		}
-
-		public static void LogException(Exception exception, Object context)
-		{
-			Write("Error: ", exception);
-		}
 	}
 
 	public class MissingComponentException : SystemException
 	{
-		public MissingComponentException()
-		{
-		}
-
 		public MissingComponentException(string message) : base(message)
 		{
 		}

@@ -93,9 +93,8 @@ namespace UnityEngine
 		public Component AddComponent(Type type)
 		{
 			foreach (RequireComponent require in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type required in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })
-					if (required != null && GetComponent(required) == null)
-						AddComponent(required);
+				if (require.m_Type0 != null && GetComponent(require.m_Type0) == null)
+					AddComponent(require.m_Type0);
 			if (type == typeof(RectTransform) || type == typeof(Transform))
 			{
 				if (!(transformValue is RectTransform) && type == typeof(RectTransform))
@@ -200,21 +199,6 @@ namespace UnityEngine
 					return found;
 			}
 			return null;
-		}
-
-		public static GameObject FindWithTag(string tag)
-		{
-			GameObject[] all = FindGameObjectsWithTag(tag);
-			return all.Length > 0 ? all[0] : null;
-		}
-
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			List<GameObject> result = new List<GameObject>();
-			foreach (GameObject go in Engine.AllActive())
-				if (go.tag == tag)
-					result.Add(go);
-			return result.ToArray();
 		}
 
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)

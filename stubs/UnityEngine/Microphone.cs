@@ -28,21 +28,6 @@ namespace UnityEngine
 			get { return sampleCount; }
 		}
 
-		public int frequency
-		{
-			get { return sampleRate; }
-		}
-
-		public int channels
-		{
-			get { return 1; }
-		}
-
-		public float length
-		{
-			get { return (float)sampleCount / sampleRate; }
-		}
-
 		/// <summary>Absolute number of samples recorded so far (capped at the length unless looping).</summary>
 		internal long Recorded()
 		{
@@ -90,11 +75,6 @@ namespace UnityEngine
 		static AudioClip clip;
 		static float currentLevel;
 
-		public static string[] devices
-		{
-			get { return new[] { DeviceName }; }
-		}
-
 		/// <summary>Stand-in only: the amplitude (0..1) of the sound the microphone hears from now on.</summary>
 		public static void SetLevel(float level)
 		{
@@ -104,12 +84,6 @@ namespace UnityEngine
 				clip.levelStarts.Add(clip.Recorded());
 				clip.levels.Add(level);
 			}
-		}
-
-		/// <summary>Stand-in only: the level set last.</summary>
-		public static float Level
-		{
-			get { return currentLevel; }
 		}
 
 		static bool Known(string deviceName)

@@ -57,11 +57,6 @@ namespace UnityEngine
 			return !(a == b);
 		}
 
-		public static implicit operator bool(Object o)
-		{
-			return !IsNull(o);
-		}
-
 		public static void Destroy(Object obj, float t = 0f)
 		{
 			Engine.Destroy(obj, t);
@@ -70,11 +65,6 @@ namespace UnityEngine
 		public static void DestroyObject(Object obj, float t = 0f)
 		{
 			Engine.Destroy(obj, t);
-		}
-
-		public static void DestroyImmediate(Object obj)
-		{
-			Engine.DestroyNow(obj);
 		}
 
 		public static void DontDestroyOnLoad(Object target)
@@ -89,24 +79,9 @@ namespace UnityEngine
 			return (T)Engine.Clone(original, null, false, Vector3.zero, Quaternion.identity);
 		}
 
-		public static T Instantiate<T>(T original, Transform parent) where T : Object
-		{
-			return (T)Engine.Clone(original, parent, false, Vector3.zero, Quaternion.identity);
-		}
-
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-		{
-			return (T)Engine.Clone(original, null, true, position, rotation);
-		}
-
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
 		{
 			return (T)Engine.Clone(original, parent, true, position, rotation);
-		}
-
-		public static Object Instantiate(Object original)
-		{
-			return Engine.Clone(original, null, false, Vector3.zero, Quaternion.identity);
 		}
 
 		public static T FindObjectOfType<T>() where T : Object

@@ -10,7 +10,6 @@ namespace UnityEngine
 	{
 		public const int IgnoreRaycastLayer = 1 << 2;
 		public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-		public const int AllLayers = ~0;
 
 		static Dictionary<long, Collider[]> contacts = new Dictionary<long, Collider[]>();
 
@@ -31,9 +30,8 @@ namespace UnityEngine
 				if ((layerMask & (1 << c.gameObject.layer)) == 0)
 					continue;
 				float distance;
-				Vector3 normal;
-				if (c.Raycast(origin, dir, out distance, out normal) && distance <= maxDistance)
-					hits.Add(new RaycastHit(c, origin + dir * distance, normal, distance));
+				if (c.Raycast(origin, dir, out distance) && distance <= maxDistance)
+					hits.Add(new RaycastHit(c, distance));
 			}
 			return hits.OrderBy(h => h.distance).ToArray();
 		}
@@ -83,51 +81,22 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		Collider colliderValue;
-		Vector3 pointValue;
-		Vector3 normalValue;
 		float distanceValue;
 
-		internal RaycastHit(Collider collider, Vector3 point, Vector3 normal, float distance)
+		internal RaycastHit(Collider collider, float distance)
 		{
 			colliderValue = collider;
-			pointValue = point;
-			normalValue = normal;
 			distanceValue = distance;
 		}
 
 		public Collider collider { get { return colliderValue; } }
-		public Vector3 point { get { return pointValue; } set { pointValue = value; } }
-		public Vector3 normal { get { return normalValue; } set { normalValue = value; } }
-		public float distance { get { return distanceValue; } set { distanceValue = value; } }
-
-		public Transform transform
-		{
-			get { return colliderValue != null ? colliderValue.transform : null; }
-		}
+		public float distance { get { return distanceValue; } }
 	}
 
 	public struct LayerMask
 	{
 		static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "", "", "", "", "", "", "", "",
 			"", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "" };
-
-		int mask;
-
-		public int value
-		{
-			get { return mask; }
-			set { mask = value; }
-		}
-
-		public static implicit operator int(LayerMask layerMask)
-		{
-			return layerMask.mask;
-		}
-
-		public static implicit operator LayerMask(int intVal)
-		{
-			return new LayerMask { mask = intVal };
-		}
 
 		/// <summary>Stand-in only: names a user layer (8..31), as the project's tag manager does in Unity.</summary>
 		public static void SetLayerName(int layer, string layerName)
@@ -138,11 +107,6 @@ namespace UnityEngine
 		public static int NameToLayer(string layerName)
 		{
 			return string.IsNullOrEmpty(layerName) ? -1 : Array.IndexOf(names, layerName);
-		}
-
-		public static string LayerToName(int layer)
-		{
-			return layer >= 0 && layer < names.Length ? names[layer] : "";
 		}
 
 		public static int GetMask(params string[] layerNames)
@@ -162,7 +126,7 @@ namespace UnityEngine
 	{
 		static readonly List<Collider> created = new List<Collider>();
 
-		public bool enabled { get; set; } = true;
+		public bool enabled { get; } = true;
 		public bool isTrigger { get; set; }
 
 		public Collider()
@@ -189,10 +153,9 @@ namespace UnityEngine
 		}
 
 		/// <summary>Where a ray (unit direction) enters the collider from outside; a ray starting inside hits nothing, as in Unity.</summary>
-		internal virtual bool Raycast(Vector3 origin, Vector3 direction, out float distance, out Vector3 normal)
+		internal virtual bool Raycast(Vector3 origin, Vector3 direction, out float distance)
 		{
 			distance = 0f;
-			normal = Vector3.zero;
 			return false;
 		}
 
@@ -245,7 +208,7 @@ namespace UnityEngine
 			return new Bounds(c, extents * 2f);
 		}
 
-		internal override bool Raycast(Vector3 origin, Vector3 direction, out float distance, out Vector3 normal)
+		internal override bool Raycast(Vector3 origin, Vector3 direction, out float distance)
 		{
 			// Slab test in the collider's local space; the local ray keeps the world distance as its parameter.
 			Transform t = transform;
@@ -256,9 +219,7 @@ namespace UnityEngine
 			float[] half = { Math.Abs(size.x) * 0.5f, Math.Abs(size.y) * 0.5f, Math.Abs(size.z) * 0.5f };
 			float tMin = float.NegativeInfinity, tMax = float.PositiveInfinity;
 			int axis = -1;
-			float side = 0f;
 			distance = 0f;
-			normal = Vector3.zero;
 			for (int i = 0; i < 3; i++)
 			{
 				if (Math.Abs(ds[i]) < 1e-9f)
@@ -268,19 +229,16 @@ namespace UnityEngine
 					continue;
 				}
 				float t1 = (-half[i] - os[i]) / ds[i], t2 = (half[i] - os[i]) / ds[i];
-				float s = -1f;
 				if (t1 > t2)
 				{
 					float swap = t1;
 					t1 = t2;
 					t2 = swap;
-					s = 1f;
 				}
 				if (t1 > tMin)
 				{
 					tMin = t1;
 					axis = i;
-					side = s;
 				}
 				tMax = Math.Min(tMax, t2);
 				if (tMin > tMax)
@@ -289,20 +247,7 @@ namespace UnityEngine
 			if (axis < 0 || tMin < 0f)
 				return false;
 			distance = tMin;
-			// The face normal in world space: the gradient of the local coordinate across that face.
-			Vector3 p = origin + direction * tMin;
-			float at = Axis(t.InverseTransformPoint(p), axis);
-			Vector3 gradient = new Vector3(
-				Axis(t.InverseTransformPoint(p + Vector3.right), axis) - at,
-				Axis(t.InverseTransformPoint(p + Vector3.up), axis) - at,
-				Axis(t.InverseTransformPoint(p + Vector3.forward), axis) - at);
-			normal = gradient.normalized * side;
 			return true;
-		}
-
-		static float Axis(Vector3 v, int axis)
-		{
-			return axis == 0 ? v.x : axis == 1 ? v.y : v.z;
 		}
 
 		/// <summary>Separating-axis test of two oriented boxes.</summary>
@@ -359,7 +304,7 @@ namespace UnityEngine
 
 	public class SphereCollider : Collider
 	{
-		public Vector3 center { get; set; }
+		public Vector3 center { get; }
 		public float radius { get; set; } = 0.5f;
 
 		internal Vector3 WorldCenter()
@@ -379,10 +324,9 @@ namespace UnityEngine
 			return new Bounds(WorldCenter(), Vector3.one * (2f * WorldRadius()));
 		}
 
-		internal override bool Raycast(Vector3 origin, Vector3 direction, out float distance, out Vector3 normal)
+		internal override bool Raycast(Vector3 origin, Vector3 direction, out float distance)
 		{
 			distance = 0f;
-			normal = Vector3.zero;
 			Vector3 c = WorldCenter();
 			float r = WorldRadius();
 			Vector3 m = origin - c;
@@ -394,7 +338,6 @@ namespace UnityEngine
 			if (discriminant < 0f)
 				return false;
 			distance = -b - (float)Math.Sqrt(discriminant);
-			normal = (origin + direction * distance - c).normalized;
 			return true;
 		}
 	}

@@ -16,24 +16,7 @@ namespace UnityEngine
 			distanceValue = -Vector3.Dot(normalValue, inPoint);
 		}
 
-		public Plane(Vector3 inNormal, float d)
-		{
-			normalValue = inNormal.normalized;
-			distanceValue = d;
-		}
-
-		public Vector3 normal { get { return normalValue; } set { normalValue = value; } }
-		public float distance { get { return distanceValue; } set { distanceValue = value; } }
-
-		public float GetDistanceToPoint(Vector3 point)
-		{
-			return Vector3.Dot(normalValue, point) + distanceValue;
-		}
-
-		public bool GetSide(Vector3 point)
-		{
-			return GetDistanceToPoint(point) > 0f;
-		}
+		public Vector3 normal { get { return normalValue; } }
 
 		/// <summary>
 		/// Where the ray meets the plane. True with enter = the distance along the ray when it hits in front of the origin;

@@ -118,35 +118,6 @@ namespace UnityEngine
 			Set(key, value ?? "");
 		}
 
-		public static bool HasKey(string key)
-		{
-			lock (sync)
-			{
-				EnsureLoaded();
-				return values.ContainsKey(key);
-			}
-		}
-
-		public static void DeleteKey(string key)
-		{
-			lock (sync)
-			{
-				EnsureLoaded();
-				if (values.Remove(key))
-					WriteFile();
-			}
-		}
-
-		public static void DeleteAll()
-		{
-			lock (sync)
-			{
-				EnsureLoaded();
-				values.Clear();
-				WriteFile();
-			}
-		}
-
 		public static void Save()
 		{
 			lock (sync)

@@ -19,61 +19,42 @@ namespace UnityEngine
 			heightValue = height;
 		}
 
-		public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y)
-		{
-		}
-
-		public static Rect zero { get { return new Rect(0f, 0f, 0f, 0f); } }
-
-		public float x { get { return xMinValue; } set { xMinValue = value; } }
-		public float y { get { return yMinValue; } set { yMinValue = value; } }
-		public float width { get { return widthValue; } set { widthValue = value; } }
-		public float height { get { return heightValue; } set { heightValue = value; } }
-
-		public Vector2 position
-		{
-			get { return new Vector2(xMinValue, yMinValue); }
-			set { xMinValue = value.x; yMinValue = value.y; }
-		}
+		public float x { get { return xMinValue; } }
+		public float y { get { return yMinValue; } }
+		public float width { get { return widthValue; } }
+		public float height { get { return heightValue; } }
 
 		public Vector2 size
 		{
 			get { return new Vector2(widthValue, heightValue); }
-			set { widthValue = value.x; heightValue = value.y; }
 		}
 
 		public Vector2 center
 		{
 			get { return new Vector2(xMinValue + widthValue / 2f, yMinValue + heightValue / 2f); }
-			set { xMinValue = value.x - widthValue / 2f; yMinValue = value.y - heightValue / 2f; }
 		}
 
 		public Vector2 min { get { return new Vector2(xMin, yMin); } }
 		public Vector2 max { get { return new Vector2(xMax, yMax); } }
 
-		// Setting a side moves only that side, as in Unity.
 		public float xMin
 		{
 			get { return Math.Min(xMinValue, xMinValue + widthValue); }
-			set { float oldMax = xMax; xMinValue = value; widthValue = oldMax - xMinValue; }
 		}
 
 		public float yMin
 		{
 			get { return Math.Min(yMinValue, yMinValue + heightValue); }
-			set { float oldMax = yMax; yMinValue = value; heightValue = oldMax - yMinValue; }
 		}
 
 		public float xMax
 		{
 			get { return Math.Max(xMinValue, xMinValue + widthValue); }
-			set { widthValue = value - xMinValue; }
 		}
 
 		public float yMax
 		{
 			get { return Math.Max(yMinValue, yMinValue + heightValue); }
-			set { heightValue = value - yMinValue; }
 		}
 
 		/// <summary>True when the point lies inside: the min edges count, the max edges do not.</summary>
@@ -85,11 +66,6 @@ namespace UnityEngine
 		public bool Contains(Vector3 point)
 		{
 			return Contains(new Vector2(point.x, point.y));
-		}
-
-		public bool Overlaps(Rect other)
-		{
-			return other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
 		}
 
 		public static bool operator ==(Rect a, Rect b) { return a.Equals(b); }

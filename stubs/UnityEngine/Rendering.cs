@@ -21,7 +21,6 @@ namespace UnityEngine
 {
 	public class Renderer : Component
 	{
-		public bool enabled = true;
 		public Rendering.ShadowCastingMode shadowCastingMode = Rendering.ShadowCastingMode.On;
 		public bool receiveShadows = true;
 		[SerializeField] Material[] m_Materials = new Material[0];
@@ -64,7 +63,6 @@ namespace UnityEngine
 	{
 		public float startWidth = 1f;
 		public float endWidth = 1f;
-		public bool useWorldSpace = true;
 		[SerializeField] List<Vector3> m_Positions = new List<Vector3>();
 
 		/// <summary>Setting it keeps the first positions and adds zero vectors or drops the rest.</summary>
@@ -81,12 +79,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void SetPosition(int index, Vector3 position)
-		{
-			if (index >= 0 && index < m_Positions.Count)
-				m_Positions[index] = position;
-		}
-
 		public Vector3 GetPosition(int index)
 		{
 			return index >= 0 && index < m_Positions.Count ? m_Positions[index] : Vector3.zero;
@@ -98,41 +90,17 @@ namespace UnityEngine
 			for (int i = 0; i < positions.Length && i < m_Positions.Count; i++)
 				m_Positions[i] = positions[i];
 		}
-
-		public int GetPositions(Vector3[] positions)
-		{
-			int count = Math.Min(positions.Length, m_Positions.Count);
-			m_Positions.CopyTo(0, positions, 0, count);
-			return count;
-		}
 	}
 
 	public class Shader : Object
 	{
-		public static Shader Find(string name)
-		{
-			return new Shader { name = name };
-		}
 	}
 
 	public class Material : Object
 	{
-		public Shader shader;
-		public Color color = Color.white;
-		public Texture mainTexture;
-
 		public Material(Shader shader)
 		{
-			this.shader = shader;
 			name = shader != null ? shader.name : "";
-		}
-
-		public Material(Material source)
-		{
-			shader = source.shader;
-			color = source.color;
-			mainTexture = source.mainTexture;
-			name = source.name;
 		}
 	}
 
@@ -208,9 +176,7 @@ namespace UnityEngine
 
 	public class RenderTexture : Texture
 	{
-		public int depth;
 		public int antiAliasing = 1;
-		[NonSerialized] bool created;
 
 		/// <summary>The render target that is current (only stored).</summary>
 		public static RenderTexture active { get; set; }
@@ -219,44 +185,26 @@ namespace UnityEngine
 		{
 			m_Width = width;
 			m_Height = height;
-			this.depth = depth;
 		}
 
 		public bool Create()
 		{
-			created = true;
 			return true;
-		}
-
-		public bool IsCreated()
-		{
-			return created;
-		}
-
-		public void Release()
-		{
-			created = false;
 		}
 	}
 
 	public class Sprite : Object
 	{
 		[SerializeField] Texture2D m_Texture;
-		[SerializeField] Rect m_Rect;
 
 		public Texture2D texture
 		{
 			get { return m_Texture; }
 		}
 
-		public Rect rect
-		{
-			get { return m_Rect; }
-		}
-
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
 		{
-			return new Sprite { m_Texture = texture, m_Rect = rect };
+			return new Sprite { m_Texture = texture };
 		}
 
 		/// <summary>Stand-in only: a blank sprite of the given name and size (missing art).</summary>
@@ -381,8 +329,8 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>Loads a local file:// URL (or a plain path) at once: its bytes, text and texture; other URLs fail (no network).</summary>
-	public class WWW : CustomYieldInstruction, IDisposable
+	/// <summary>Loads a local file:// URL (or a plain path) at once: its texture; other URLs fail (no network).</summary>
+	public class WWW : CustomYieldInstruction
 	{
 		readonly byte[] data = new byte[0];
 
@@ -390,11 +338,7 @@ namespace UnityEngine
 		{
 			this.url = url;
 			string path = LocalPath(url);
-			if (path == null)
-				error = "Stand-in WWW: only local files can be loaded";
-			else if (!File.Exists(path))
-				error = "Couldn't open file " + path;
-			else
+			if (path != null && File.Exists(path))
 				data = File.ReadAllBytes(path);
 		}
 
@@ -411,31 +355,10 @@ namespace UnityEngine
 		}
 
 		public string url { get; private set; }
-		public string error { get; private set; }
-
-		public bool isDone
-		{
-			get { return true; }
-		}
-
-		public float progress
-		{
-			get { return 1f; }
-		}
 
 		public override bool keepWaiting
 		{
 			get { return false; }
-		}
-
-		public byte[] bytes
-		{
-			get { return (byte[])data.Clone(); }
-		}
-
-		public string text
-		{
-			get { return Encoding.UTF8.GetString(data); }
 		}
 
 		/// <summary>A new texture of the image's size each time; null when the data is no PNG or JPEG.</summary>
@@ -446,10 +369,6 @@ namespace UnityEngine
 				Texture2D result = new Texture2D(2, 2) { name = Path.GetFileNameWithoutExtension(url ?? "") };
 				return result.LoadImage(data) ? result : null;
 			}
-		}
-
-		public void Dispose()
-		{
 		}
 	}
 }

@@ -10,15 +10,6 @@ namespace UnityEngine
 	{
 		readonly byte[] data;
 
-		public TextAsset() : this("")
-		{
-		}
-
-		public TextAsset(string text)
-		{
-			data = Encoding.UTF8.GetBytes(text ?? "");
-		}
-
 		internal TextAsset(string name, byte[] bytes)
 		{
 			this.name = name;
@@ -35,11 +26,6 @@ namespace UnityEngine
 			}
 		}
 
-		public byte[] bytes
-		{
-			get { return (byte[])data.Clone(); }
-		}
-
 		public override string ToString()
 		{
 			return text;
@@ -52,16 +38,6 @@ namespace UnityEngine
 		public static string RootFolder
 		{
 			get { return Path.Combine(AppContext.BaseDirectory, "Resources"); }
-		}
-
-		public static Object Load(string path)
-		{
-			return Load(path, typeof(Object));
-		}
-
-		public static T Load<T>(string path) where T : Object
-		{
-			return Load(path, typeof(T)) as T;
 		}
 
 		/// <summary>Loads the asset at path (relative to the Resources folder, no extension); null when there is none of that type.</summary>

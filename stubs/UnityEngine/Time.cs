@@ -13,13 +13,6 @@ namespace UnityEngine
 			get { return time; }
 		}
 
-		/// <summary>Stand-in only: the length of one frame.</summary>
-		public static float FrameStep
-		{
-			get { return frameStep; }
-			set { frameStep = value; deltaTime = value; }
-		}
-
 		internal static void BeginFrame()
 		{
 			deltaTime = frameStep;

@@ -18,7 +18,6 @@ namespace UnityEngine
 		public Transform parent
 		{
 			get { return parentValue; }
-			set { SetParent(value, true); }
 		}
 
 		public Transform root
@@ -39,11 +38,6 @@ namespace UnityEngine
 		public IEnumerator GetEnumerator()
 		{
 			return new List<Transform>(children).GetEnumerator();
-		}
-
-		public void SetParent(Transform newParent)
-		{
-			SetParent(newParent, true);
 		}
 
 		public void SetParent(Transform newParent, bool worldPositionStays)
@@ -97,11 +91,6 @@ namespace UnityEngine
 				return;
 			list.Remove(this);
 			list.Insert(Math.Max(0, Math.Min(index, list.Count)), this);
-		}
-
-		public int GetSiblingIndex()
-		{
-			return parentValue != null ? parentValue.children.IndexOf(this) : 0;
 		}
 
 		public Transform Find(string path)
@@ -170,7 +159,6 @@ namespace UnityEngine
 		public Vector3 eulerAngles
 		{
 			get { return rotation.eulerAngles; }
-			set { rotation = Quaternion.Euler(value); }
 		}
 
 		public Vector3 lossyScale
@@ -181,17 +169,11 @@ namespace UnityEngine
 		public Vector3 forward
 		{
 			get { return rotation * Vector3.forward; }
-			set { rotation = Quaternion.LookRotation(value); }
 		}
 
 		public Vector3 right
 		{
 			get { return rotation * Vector3.right; }
-		}
-
-		public Vector3 up
-		{
-			get { return rotation * Vector3.up; }
 		}
 
 		public Vector3 TransformPoint(Vector3 point)
@@ -207,16 +189,6 @@ namespace UnityEngine
 			return new Vector3(Div(unrotated.x, m_LocalScale.x), Div(unrotated.y, m_LocalScale.y), Div(unrotated.z, m_LocalScale.z));
 		}
 
-		public Vector3 TransformDirection(Vector3 direction)
-		{
-			return rotation * direction;
-		}
-
-		public Vector3 InverseTransformDirection(Vector3 direction)
-		{
-			return Quaternion.Inverse(rotation) * direction;
-		}
-
 		public void Rotate(float xAngle, float yAngle, float zAngle)
 		{
 			localRotation = m_LocalRotation * Quaternion.Euler(xAngle, yAngle, zAngle);
@@ -228,11 +200,6 @@ namespace UnityEngine
 				localRotation = m_LocalRotation * Quaternion.AngleAxis(angle, axis);
 			else
 				rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-		}
-
-		public void LookAt(Transform target)
-		{
-			LookAt(target.position, Vector3.up);
 		}
 
 		public void LookAt(Vector3 worldPosition)

@@ -27,7 +27,6 @@ namespace UnityEngine
 		public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
 		public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
 		public static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
-		public static Vector3 down { get { return new Vector3(0f, -1f, 0f); } }
 		public static Vector3 left { get { return new Vector3(-1f, 0f, 0f); } }
 		public static Vector3 right { get { return new Vector3(1f, 0f, 0f); } }
 		public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
@@ -43,16 +42,6 @@ namespace UnityEngine
 				float m = magnitude;
 				return m > 1e-5f ? new Vector3(x / m, y / m, z / m) : zero;
 			}
-		}
-
-		public void Normalize()
-		{
-			this = normalized;
-		}
-
-		public static Vector3 Normalize(Vector3 v)
-		{
-			return v.normalized;
 		}
 
 		public static float Dot(Vector3 a, Vector3 b)
@@ -73,16 +62,6 @@ namespace UnityEngine
 		public static Vector3 Scale(Vector3 a, Vector3 b)
 		{
 			return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
-		}
-
-		public static Vector3 Min(Vector3 a, Vector3 b)
-		{
-			return new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z));
-		}
-
-		public static Vector3 Max(Vector3 a, Vector3 b)
-		{
-			return new Vector3(Math.Max(a.x, b.x), Math.Max(a.y, b.y), Math.Max(a.z, b.z));
 		}
 
 		public static Vector3 Lerp(Vector3 a, Vector3 b, float t)

@@ -125,11 +125,6 @@ namespace ZenFulcrum.EmbeddedBrowser
 			this.value = value;
 		}
 
-		public bool IsNull
-		{
-			get { return value == null; }
-		}
-
 		/// <summary>Array element, or a null node when absent.</summary>
 		public JSONNode this[int index]
 		{
@@ -142,19 +137,6 @@ namespace ZenFulcrum.EmbeddedBrowser
 			}
 		}
 
-		/// <summary>Object member, or a null node when absent.</summary>
-		public JSONNode this[string key]
-		{
-			get
-			{
-				Dictionary<string, JSONNode> members = value as Dictionary<string, JSONNode>;
-				JSONNode node;
-				if (members == null || key == null || !members.TryGetValue(key, out node) || node == null)
-					return new JSONNode();
-				return node;
-			}
-		}
-
 		public static implicit operator JSONNode(string text)
 		{
 			return new JSONNode(text);
@@ -163,11 +145,6 @@ namespace ZenFulcrum.EmbeddedBrowser
 		public static implicit operator JSONNode(double number)
 		{
 			return new JSONNode(number);
-		}
-
-		public static implicit operator JSONNode(bool flag)
-		{
-			return new JSONNode(flag);
 		}
 
 		/// <summary>The text of a string, number or bool; null for null, arrays and objects.</summary>

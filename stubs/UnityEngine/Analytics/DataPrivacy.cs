@@ -6,8 +6,8 @@ namespace UnityEngine.Analytics
 {
 	public static class DataPrivacy
 	{
-		/// <summary>Stand-in only: the URL that FetchPrivacyUrl answers.</summary>
-		public static string PrivacyUrl = "http://localhost/data-privacy";
+		/// <summary>The URL that FetchPrivacyUrl answers.</summary>
+		const string PrivacyUrl = "http://localhost/data-privacy";
 
 		public static void FetchPrivacyUrl(Action<string> success, Action<string> failure = null)
 		{

@@ -7,11 +7,6 @@ namespace UnityEngine.EventSystems
 	{
 		public virtual bool used { get; private set; }
 
-		public virtual void Use()
-		{
-			used = true;
-		}
-
 		public virtual void Reset()
 		{
 			used = false;
@@ -20,17 +15,8 @@ namespace UnityEngine.EventSystems
 
 	public class BaseEventData : AbstractEventData
 	{
-		readonly EventSystem eventSystem;
-
 		public BaseEventData(EventSystem eventSystem)
 		{
-			this.eventSystem = eventSystem;
-		}
-
-		public GameObject selectedObject
-		{
-			get { return eventSystem != null ? eventSystem.currentSelectedGameObject : null; }
-			set { if (eventSystem != null) eventSystem.SetSelectedGameObject(value, this); }
 		}
 	}
 
@@ -67,11 +53,6 @@ namespace UnityEngine.EventSystems
 		public bool dragging { get; set; }
 		public InputButton button { get; set; }
 
-		public Camera enterEventCamera
-		{
-			get { return pointerCurrentRaycast.eventCamera; }
-		}
-
 		public Camera pressEventCamera
 		{
 			get { return pointerPressRaycast.eventCamera; }
@@ -91,24 +72,12 @@ namespace UnityEngine.EventSystems
 	public struct RaycastResult
 	{
 		public GameObject gameObject;
-		public float distance;
 		public float index;
 		public int depth;
 		public int sortingOrder;
-		public Vector3 worldPosition;
 		public Vector2 screenPosition;
 		/// <summary>Stand-in for module.eventCamera: the camera of the hit's canvas (null for a screen-space canvas).</summary>
 		internal Camera eventCamera;
-
-		public bool isValid
-		{
-			get { return gameObject != null; }
-		}
-
-		public void Clear()
-		{
-			this = default(RaycastResult);
-		}
 
 		public override string ToString()
 		{

@@ -23,11 +23,6 @@ namespace UnityEngine.EventSystems
 		public static EventSystem current
 		{
 			get { return systems.Count > 0 ? systems[0] : null; }
-			set
-			{
-				if (value != null && systems.Remove(value))
-					systems.Insert(0, value);
-			}
 		}
 
 		public int pixelDragThreshold
@@ -133,7 +128,6 @@ namespace UnityEngine.EventSystems
 					sortingOrder = sortingOrder,
 					index = canvasIndex,
 					screenPosition = position,
-					worldPosition = graphic.transform.position,
 					eventCamera = camera
 				});
 			}
@@ -343,7 +337,7 @@ namespace UnityEngine.EventSystems
 			Camera camera = canvas != null ? EventCamera(canvas.rootCanvas) : null;
 			RectTransform rect = target.transform as RectTransform;
 			Vector2 centre = rect != null ? RectTransformUtility.WorldToScreenPoint(camera, rect.TransformPoint(rect.rect.center)) : Vector2.zero;
-			RaycastResult hit = new RaycastResult { gameObject = target, screenPosition = centre, worldPosition = target.transform.position, eventCamera = camera };
+			RaycastResult hit = new RaycastResult { gameObject = target, screenPosition = centre, eventCamera = camera };
 			PointerEventData data = new PointerEventData(system)
 			{
 				pointerId = MouseId,

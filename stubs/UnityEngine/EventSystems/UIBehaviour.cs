@@ -44,10 +44,6 @@ namespace UnityEngine.EventSystems
 		{
 		}
 
-		protected virtual void OnCanvasGroupChanged()
-		{
-		}
-
 		public bool IsDestroyed()
 		{
 			return this == null;

@@ -40,11 +40,6 @@ namespace UnityEngine.Events
 			m_Calls.Add(call);
 		}
 
-		public void RemoveListener(UnityAction call)
-		{
-			m_Calls.Remove(call);
-		}
-
 		public override void RemoveAllListeners()
 		{
 			m_Calls.Clear();
@@ -67,11 +62,6 @@ namespace UnityEngine.Events
 		public void AddListener(UnityAction<T0> call)
 		{
 			m_Calls.Add(call);
-		}
-
-		public void RemoveListener(UnityAction<T0> call)
-		{
-			m_Calls.Remove(call);
 		}
 
 		public override void RemoveAllListeners()

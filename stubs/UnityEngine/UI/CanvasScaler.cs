@@ -52,58 +52,10 @@ namespace UnityEngine.UI
 			set { m_UiScaleMode = value; }
 		}
 
-		public float referencePixelsPerUnit
-		{
-			get { return m_ReferencePixelsPerUnit; }
-			set { m_ReferencePixelsPerUnit = value; }
-		}
-
 		public float scaleFactor
 		{
 			get { return m_ScaleFactor; }
 			set { m_ScaleFactor = Mathf.Max(0.01f, value); }
-		}
-
-		public Vector2 referenceResolution
-		{
-			get { return m_ReferenceResolution; }
-			set { m_ReferenceResolution = value; }
-		}
-
-		public ScreenMatchMode screenMatchMode
-		{
-			get { return m_ScreenMatchMode; }
-			set { m_ScreenMatchMode = value; }
-		}
-
-		public float matchWidthOrHeight
-		{
-			get { return m_MatchWidthOrHeight; }
-			set { m_MatchWidthOrHeight = value; }
-		}
-
-		public Unit physicalUnit
-		{
-			get { return m_PhysicalUnit; }
-			set { m_PhysicalUnit = value; }
-		}
-
-		public float fallbackScreenDPI
-		{
-			get { return m_FallbackScreenDPI; }
-			set { m_FallbackScreenDPI = value; }
-		}
-
-		public float defaultSpriteDPI
-		{
-			get { return m_DefaultSpriteDPI; }
-			set { m_DefaultSpriteDPI = Mathf.Max(1f, value); }
-		}
-
-		public float dynamicPixelsPerUnit
-		{
-			get { return m_DynamicPixelsPerUnit; }
-			set { m_DynamicPixelsPerUnit = value; }
 		}
 
 		protected override void OnEnable()

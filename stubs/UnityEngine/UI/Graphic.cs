@@ -62,12 +62,6 @@ namespace UnityEngine.UI
 			set { m_Text = value ?? ""; }
 		}
 
-		public int fontSize
-		{
-			get { return m_FontSize; }
-			set { m_FontSize = value; }
-		}
-
 		/// <summary>No font here: the width is estimated as half the font size per character of the longest line.</summary>
 		public virtual float preferredWidth
 		{

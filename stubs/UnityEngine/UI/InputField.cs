@@ -1,5 +1,4 @@
-// Stand-in for UnityEngine.UI.InputField (Unity UI): text (shown in textComponent, placeholder while empty) with
-// onValueChanged; a click or selection focuses it, and losing focus (DeactivateInputField) sends onEndEdit.
+// Stand-in for UnityEngine.UI.InputField (Unity UI): text (shown in textComponent); a click or selection focuses it.
 // No keyboard here: the example sets text while the field is focused, then deactivates it. On Android and iOS a
 // focused field shows the on-screen keyboard (TouchScreenKeyboard.visible) and losing focus hides it.
 using System;
@@ -10,21 +9,8 @@ namespace UnityEngine.UI
 {
 	public class InputField : Selectable, IPointerClickHandler
 	{
-		[Serializable]
-		public class OnChangeEvent : UnityEvent<string>
-		{
-		}
-
-		[Serializable]
-		public class SubmitEvent : UnityEvent<string>
-		{
-		}
-
 		[SerializeField] Text m_TextComponent;
-		[SerializeField] Graphic m_Placeholder;
 		[SerializeField] string m_Text = "";
-		[SerializeField] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
-		[SerializeField] SubmitEvent m_OnEndEdit = new SubmitEvent();
 		[NonSerialized] bool m_AllowInput;
 
 		public Text textComponent
@@ -33,52 +19,20 @@ namespace UnityEngine.UI
 			set { m_TextComponent = value; UpdateLabel(); }
 		}
 
-		public Graphic placeholder
-		{
-			get { return m_Placeholder; }
-			set { m_Placeholder = value; UpdateLabel(); }
-		}
-
 		public string text
 		{
 			get { return m_Text; }
-			set { SetText(value, true); }
-		}
-
-		public OnChangeEvent onValueChanged
-		{
-			get { return m_OnValueChanged; }
-			set { m_OnValueChanged = value; }
-		}
-
-		public SubmitEvent onEndEdit
-		{
-			get { return m_OnEndEdit; }
-			set { m_OnEndEdit = value; }
-		}
-
-		public bool isFocused
-		{
-			get { return m_AllowInput; }
-		}
-
-		void SetText(string value, bool sendCallback)
-		{
-			value = value ?? "";
-			if (m_Text == value)
-				return;
-			m_Text = value;
-			UpdateLabel();
-			if (sendCallback)
-				m_OnValueChanged.Invoke(m_Text);
+			set
+			{
+				m_Text = value ?? "";
+				UpdateLabel();
+			}
 		}
 
 		void UpdateLabel()
 		{
 			if (m_TextComponent != null)
 				m_TextComponent.text = m_Text;
-			if (m_Placeholder != null)
-				m_Placeholder.enabled = string.IsNullOrEmpty(m_Text);
 		}
 
 		public void ActivateInputField()
@@ -98,7 +52,6 @@ namespace UnityEngine.UI
 				return;
 			m_AllowInput = false;
 			TouchScreenKeyboard.visible = false;
-			m_OnEndEdit.Invoke(m_Text);
 		}
 
 		public override void OnSelect(BaseEventData eventData)

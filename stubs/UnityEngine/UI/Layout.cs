@@ -83,12 +83,6 @@ namespace UnityEngine.UI
 			set { m_HorizontalFit = value; }
 		}
 
-		public FitMode verticalFit
-		{
-			get { return m_VerticalFit; }
-			set { m_VerticalFit = value; }
-		}
-
 		public virtual void SetLayoutHorizontal()
 		{
 			Fit(0, m_HorizontalFit);
@@ -135,18 +129,6 @@ namespace UnityEngine.UI
 		[SerializeField] AspectMode m_AspectMode = AspectMode.None;
 		[SerializeField] float m_AspectRatio = 1f;
 		[NonSerialized] bool m_Updating;
-
-		public AspectMode aspectMode
-		{
-			get { return m_AspectMode; }
-			set { m_AspectMode = value; UpdateRect(); }
-		}
-
-		public float aspectRatio
-		{
-			get { return m_AspectRatio; }
-			set { m_AspectRatio = value; UpdateRect(); }
-		}
 
 		/// <summary>Unity applies the ratio when something changes; calling these applies it again (same result).</summary>
 		public virtual void SetLayoutHorizontal()
@@ -219,34 +201,13 @@ namespace UnityEngine.UI
 
 	public class GridLayoutGroup : UIBehaviour, ILayoutController
 	{
-		public enum Constraint
-		{
-			Flexible,
-			FixedColumnCount,
-			FixedRowCount
-		}
-
 		[SerializeField] protected Vector2 m_CellSize = new Vector2(100f, 100f);
-		[SerializeField] protected Vector2 m_Spacing = Vector2.zero;
-		[SerializeField] protected Constraint m_Constraint = Constraint.Flexible;
 		[SerializeField] protected int m_ConstraintCount = 2;
 
 		public Vector2 cellSize
 		{
 			get { return m_CellSize; }
 			set { m_CellSize = value; }
-		}
-
-		public Vector2 spacing
-		{
-			get { return m_Spacing; }
-			set { m_Spacing = value; }
-		}
-
-		public Constraint constraint
-		{
-			get { return m_Constraint; }
-			set { m_Constraint = value; }
 		}
 
 		public int constraintCount

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.UI.ScrollRect (Unity UI): dragging moves the content inside the viewport (elastic, clamped or
-// unrestricted), with inertia after release, the scroll wheel, normalized positions and onValueChanged. No scrollbars.
+// unrestricted), with inertia after release, the scroll wheel and normalized positions. No scrollbars.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -16,11 +16,6 @@ namespace UnityEngine.UI
 			Clamped
 		}
 
-		[Serializable]
-		public class ScrollRectEvent : UnityEvent<Vector2>
-		{
-		}
-
 		[SerializeField] RectTransform m_Content;
 		[SerializeField] bool m_Horizontal = true;
 		[SerializeField] bool m_Vertical = true;
@@ -29,8 +24,6 @@ namespace UnityEngine.UI
 		[SerializeField] bool m_Inertia = true;
 		[SerializeField] float m_DecelerationRate = 0.135f;
 		[SerializeField] float m_ScrollSensitivity = 1f;
-		[SerializeField] RectTransform m_Viewport;
-		[SerializeField] ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
 
 		[NonSerialized] Vector2 m_PointerStartLocalCursor;
 		[NonSerialized] Vector2 m_ContentStartPosition;
@@ -42,29 +35,19 @@ namespace UnityEngine.UI
 		public RectTransform content { get { return m_Content; } set { m_Content = value; } }
 		public bool horizontal { get { return m_Horizontal; } set { m_Horizontal = value; } }
 		public bool vertical { get { return m_Vertical; } set { m_Vertical = value; } }
-		public MovementType movementType { get { return m_MovementType; } set { m_MovementType = value; } }
-		public float elasticity { get { return m_Elasticity; } set { m_Elasticity = value; } }
-		public bool inertia { get { return m_Inertia; } set { m_Inertia = value; } }
-		public float decelerationRate { get { return m_DecelerationRate; } set { m_DecelerationRate = value; } }
+		public bool inertia { get { return m_Inertia; } }
 		public float scrollSensitivity { get { return m_ScrollSensitivity; } set { m_ScrollSensitivity = value; } }
-		public RectTransform viewport { get { return m_Viewport; } set { m_Viewport = value; } }
-		public ScrollRectEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 		public Vector2 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
 
 		/// <summary>The viewport, or the scroll rect's own RectTransform when none is set.</summary>
 		protected RectTransform viewRect
 		{
-			get { return m_Viewport != null ? m_Viewport : (RectTransform)transform; }
+			get { return (RectTransform)transform; }
 		}
 
 		public Vector2 normalizedPosition
 		{
 			get { return new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition); }
-			set
-			{
-				SetNormalizedPosition(value.x, 0);
-				SetNormalizedPosition(value.y, 1);
-			}
 		}
 
 		public float horizontalNormalizedPosition
@@ -212,11 +195,7 @@ namespace UnityEngine.UI
 				Vector2 newVelocity = (m_Content.anchoredPosition - m_PrevPosition) / deltaTime;
 				m_Velocity = Vector2.Lerp(m_Velocity, newVelocity, deltaTime * 10f);
 			}
-			if (m_Content.anchoredPosition != m_PrevPosition)
-			{
-				m_PrevPosition = m_Content.anchoredPosition;
-				m_OnValueChanged.Invoke(normalizedPosition);
-			}
+			m_PrevPosition = m_Content.anchoredPosition;
 		}
 
 		protected virtual void SetContentAnchoredPosition(Vector2 position)

@@ -10,12 +10,6 @@ namespace UnityEngine.UI
 	{
 		[SerializeField] bool m_Interactable = true;
 
-		public bool interactable
-		{
-			get { return m_Interactable; }
-			set { m_Interactable = value; }
-		}
-
 		/// <summary>Interactable, and no enabled CanvasGroup above (up to one that ignores its parents) forbids it.</summary>
 		public virtual bool IsInteractable()
 		{
@@ -34,12 +28,6 @@ namespace UnityEngine.UI
 					break;
 			}
 			return true;
-		}
-
-		public virtual void Select()
-		{
-			if (EventSystem.current != null && !EventSystem.current.alreadySelecting)
-				EventSystem.current.SetSelectedGameObject(gameObject);
 		}
 
 		public virtual void OnPointerDown(PointerEventData eventData)
@@ -73,7 +61,6 @@ namespace UnityEngine.UI
 		public ButtonClickedEvent onClick
 		{
 			get { return m_OnClick; }
-			set { m_OnClick = value; }
 		}
 
 		public virtual void OnPointerClick(PointerEventData eventData)

@@ -21,7 +21,6 @@ namespace UnityEngine.UI
 		public ToggleEvent onValueChanged
 		{
 			get { return m_OnValueChanged; }
-			set { m_OnValueChanged = value; }
 		}
 
 		public ToggleGroup group
