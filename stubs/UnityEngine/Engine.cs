@@ -86,6 +86,10 @@ namespace UnityEngine
 			invokes.Clear();
 			pendingDestroy.Clear();
 			Errors.Clear();
+			lock (mainThreadQueue)
+				mainThreadQueue.Clear();
+			SceneManagement.SceneManager.DropPendingLoads();
+			Time.time = 0f;
 		}
 
 		/// <summary>The scene's root objects.</summary>

@@ -6,7 +6,7 @@ namespace UnityEngine
 		static float frameStep = 1f / 30f;
 
 		public static float deltaTime { get; private set; } = 1f / 30f;
-		public static float time { get; private set; }
+		public static float time { get; internal set; }
 
 		public static float realtimeSinceStartup
 		{

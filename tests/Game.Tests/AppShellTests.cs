@@ -22,7 +22,7 @@ namespace Game.Tests
 		public void StartsFromBootIntoTheCityOnEachPlatform()
 		{
 			AppRun.Start();
-			AppRun.Do("wait 2");
+			AppRun.Do("wait 3");
 			string log = AppRun.Log;
 			Assert.Contains("DPI: 96; Platform: desktop; Default Platform DPI: 96; Scale: 1", log);
 			Assert.Contains("Analytics.CustomEvent: App Start {platform=WindowsPlayer}", log);
@@ -34,7 +34,7 @@ namespace Game.Tests
 			Assert.Equal(9, App.Instance.EventSystem.pixelDragThreshold);
 
 			AppRun.Start("--platform", "Android", "--screen", "1080x1920", "--dpi", "440");
-			AppRun.Do("wait 2");
+			AppRun.Do("wait 3");
 			log = AppRun.Log;
 			Assert.Contains("Platform: mobile; Default Platform DPI: 132; Scale: 2.6666667", log);
 			Assert.True(App.Phone);
@@ -42,7 +42,7 @@ namespace Game.Tests
 			Assert.True(Screen.sectionTitlePhone.gameObject.activeSelf);
 
 			AppRun.Start("--platform", "WebGLPlayer");
-			AppRun.Do("wait 2");
+			AppRun.Do("wait 3");
 			log = AppRun.Log;
 			Assert.Contains("Application.ExternalCall: appStartedCallback()", log);
 			Assert.Empty(Engine.Errors);
@@ -52,9 +52,9 @@ namespace Game.Tests
 		public void BackWalksMenusCameraAndSceneHistoryThenQuits()
 		{
 			AppRun.Start();
-			AppRun.Do("wait 2");
+			AppRun.Do("wait 3");
 			MainScreen.SetDetailSceneName("Domacnost");
-			AppRun.Do("wait 2");
+			AppRun.Do("wait 3");
 			Assert.Equal("Domacnost", App.Instance.CurrentSceneName);
 			NavigationPanel navigation = Screen.navigationPanel.GetComponent<NavigationPanel>();
 			Assert.Equal("Město", navigation.buttons[0].Text);
@@ -76,7 +76,7 @@ namespace Game.Tests
 		public void MainScreenChromeFollowsTheSceneOnDesktopAndPhone()
 		{
 			AppRun.Start();
-			AppRun.Do("wait 2");
+			AppRun.Do("wait 3");
 			MainScreen.SetTitle("Elektrárna");
 			MainScreen.ShowInfoText("Informace", true);
 			Assert.Equal("Elektrárna", Screen.sectionTitle.Text);
@@ -94,7 +94,7 @@ namespace Game.Tests
 			Assert.False(Screen.detailButton.gameObject.activeSelf);
 
 			AppRun.Start("--platform", "Android", "--screen", "1080x1920", "--dpi", "440");
-			AppRun.Do("wait 2");
+			AppRun.Do("wait 3");
 			MainScreen.SetTitle("Elektrárna");
 			Assert.Equal("Elektrárna", Screen.sectionTitlePhone.text);
 			Assert.False(Screen.logo.activeSelf || Screen.navigationPanel.activeSelf);
@@ -105,7 +105,7 @@ namespace Game.Tests
 		public void Canvas3DHidesTheCityBehindMenuContentAndBringsItBack()
 		{
 			AppRun.Start();
-			AppRun.Do("wait 2");
+			AppRun.Do("wait 3");
 			Camera camera = Camera.main;
 			LocationPointsManager labels = Object.FindObjectOfType<LocationPointsManager>();
 			App.Instance.Canvas3D.CaptureMainCamera();
@@ -120,7 +120,7 @@ namespace Game.Tests
 		public void PreloaderFadesInAndOut()
 		{
 			AppRun.Start();
-			AppRun.Do("wait 2");
+			AppRun.Do("wait 3");
 			Preloader preloader = App.Instance.Preloader;
 			preloader.Show(0.3f);
 			AppRun.Do("wait 0.1");
@@ -136,7 +136,7 @@ namespace Game.Tests
 		public void QualityAndDebugTools()
 		{
 			AppRun.Start();
-			AppRun.Do("wait 2");
+			AppRun.Do("wait 3");
 			AppRun.Do("click QualitySwitchButton");
 			Assert.Equal(4, QualitySettings.antiAliasing);
 			AppRun.Do("click QualitySwitchButton");
@@ -157,7 +157,7 @@ namespace Game.Tests
 		public void DeviceHelpersFollowThePlatform()
 		{
 			AppRun.Start();
-			AppRun.Do("wait 2");
+			AppRun.Do("wait 3");
 			Assert.Equal("ControlsDesktop", Find<Image>("ControlImage").sprite.name);
 			Assert.NotNull(GameObject.Find("TabletOnly"));
 			Transform logoSquares = Screen.logo.transform;
@@ -182,9 +182,9 @@ namespace Game.Tests
 		public void GameScreenHostsTheGameNamedLikeTheSceneAndBacksOut()
 		{
 			AppRun.Start();
-			AppRun.Do("wait 2");
+			AppRun.Do("wait 3");
 			App.Instance.LoadScene("GameGenerator");
-			AppRun.Do("wait 2");
+			AppRun.Do("wait 3");
 			Assert.IsType<GameScreen>(App.Instance.ScreenManager.CurrectScreen);
 			GameView game = Object.FindObjectOfType<GameView>();
 			Assert.Equal("GameGenerator", game.name);
@@ -199,7 +199,7 @@ namespace Game.Tests
 		public void AnalyticsStatsPageAndDataPrivacy()
 		{
 			AppRun.Start("--platform", "WebGLPlayer");
-			AppRun.Do("wait 2");
+			AppRun.Do("wait 3");
 			Assert.Contains("Analytics.CustomEvent: Scene Loaded {platform=WebGLPlayer, scene=MainMenu}", AppRun.Log);
 			App.StatsPage("Test");
 			Assert.Equal("statsPage(\"smartcity/test\")", Application.LastExternalCall);

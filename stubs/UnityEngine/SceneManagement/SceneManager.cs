@@ -51,6 +51,12 @@ namespace UnityEngine.SceneManagement
 			Engine.Build(builder);
 		}
 
+		internal static void DropPendingLoads()
+		{
+			pending.Clear();
+			operations.Clear();
+		}
+
 		internal static void RunPendingLoads()
 		{
 			List<KeyValuePair<string, LoadSceneMode>> loads = new List<KeyValuePair<string, LoadSceneMode>>(pending);
