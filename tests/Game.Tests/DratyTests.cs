@@ -141,6 +141,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void BoardPansAfterAStillClickOnADrawLineOption()
+		{
+			Level(1);
+			Camera camera = Camera.main;
+			Run("scroll 5", "drag 960 300 1260 300 0.5");
+			Assert.Equal(-32f, camera.transform.position.x, 2);
+			// The source's draw-line option is at screen (315, 611) now.
+			Run("mouse down 315 611", "mouse up 315 611", "drag 960 300 660 300 0.5");
+			Assert.Equal(32f, camera.transform.position.x, 2);
+			Assert.Empty(Engine.Errors);
+		}
+
+		[Fact]
 		public void AppOpensDratyFromTheCityAndBacksOut()
 		{
 			AppRun.Start();

@@ -34,6 +34,8 @@ namespace Game.Draty {
         
         void OnMouseUp()
         {
+            GameDratyCamera.Instance.Active = true;
+
             // due to changes in Unity 5.3 it is necessary to track whether mouse down event was
             // invoked on UI or in the game
             if (GameController.Instance.MouseController.MouseDownOnGui)
