@@ -118,6 +118,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void BoardClickPlacesATransformatorAfterANodeMove()
+		{
+			Level(1);
+			Run("drag 210 580 660 550 0.5", "drag 660 550 760 450 0.5");
+			Assert.Equal("248 311", Text("TotalPrice"));
+			// The first still click closes the open menu, the next places a 110/22 kV transformator.
+			Run("mouse down 800 300", "mouse up 800 300", "mouse down 800 300", "mouse up 800 300");
+			Assert.Equal("348 311", Text("TotalPrice"));
+			Assert.True(Shown("Transformator110to22kV(Clone)"));
+			Assert.Empty(Engine.Errors);
+		}
+
+		[Fact]
 		public void BoardCameraPansZoomsAndFollowsTheScreenSize()
 		{
 			Level(1);

@@ -427,6 +427,7 @@ namespace Game.Draty
                         // with invalid connections cancel the change - put the node to its original positions                        
                         ResetToOriginalPosition();
                     }
+                    GameController.Instance.Gui.SwitchDragMode(GamePlan.DragMode.LINE);
                 }
             }
             else
