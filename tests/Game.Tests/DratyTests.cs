@@ -248,6 +248,25 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void MovingANodeRecomputesTheLowVoltageLengths()
+		{
+			Level(3);
+			Node house1 = Named("House1"), house2 = Named("House2"), low = Spawn(Voltage.kV22, true, 9f, -35f);
+			Assert.True(Connect(Fed(Named("Source"), -40f, -35f), low, Voltage.kV22));
+			Assert.True(Connect(low, house1, Voltage.kV04));
+			Assert.False(Connect(house1, house2, Voltage.kV04));
+			// Moved from (9, -35) to (15, -35), 1 km from house1: 1 km on from house1 is short enough now.
+			Run("drag 1050 262 1110 250 0.5");
+			Assert.Equal(1f, house1.LineDistanceKm, 3);
+			Assert.True(Connect(house1, house2, Voltage.kV04));
+			Assert.Equal("2/3", Text("ConnectedAccessPoints"));
+			// Moved back, house2 is 3.2 km of 0.4 kV line from the transformator again: disconnected.
+			Run("drag 1110 262 1050 250 0.5");
+			Assert.Equal("1/3", Text("ConnectedAccessPoints"));
+			Assert.Empty(Engine.Errors);
+		}
+
+		[Fact]
 		public void HospitalNeedsTwoIndependentBranches()
 		{
 			Level(2);

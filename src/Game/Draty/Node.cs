@@ -427,6 +427,8 @@ namespace Game.Draty
                         // with invalid connections cancel the change - put the node to its original positions                        
                         ResetToOriginalPosition();
                     }
+                    GamePlan.Active.Network.ComputeConnections();
+                    GameController.Instance.Gui.UpdateConnectedAccessPoints();
                     GameController.Instance.Gui.SwitchDragMode(GamePlan.DragMode.LINE);
                 }
             }
