@@ -311,5 +311,28 @@ namespace Game.Tests
 			Assert.Empty(saved.level2);
 			Assert.Empty(Engine.Errors);
 		}
+
+		[Fact]
+		public void NewRecordIsOfferedByTheTableRankingAndKept()
+		{
+			AppRun.Start("--scene", "GameDratyDevel");
+			Run("wait 1");
+			string path = Path.Combine(Application.persistentDataPath, "TopScoreData.json");
+			File.WriteAllText(path, "{\"level1\":["
+				+ "{\"Name\":\"A\",\"ScorePrize\":100,\"ScoreTimeTicks\":600000000},{\"Name\":\"B\",\"ScorePrize\":200,\"ScoreTimeTicks\":600000000},"
+				+ "{\"Name\":\"C\",\"ScorePrize\":300,\"ScoreTimeTicks\":600000000},{\"Name\":\"D\",\"ScorePrize\":400,\"ScoreTimeTicks\":600000000},"
+				+ "{\"Name\":\"E\",\"ScorePrize\":500,\"ScoreTimeTicks\":600000000}]}");
+			Run("click TopScoreMenu");
+			// Dearer than all five though faster: not asked; cheaper than the last though slower: asked and kept.
+			GameController.Instance.OpenTopScore("level1", 600f, TimeSpan.FromSeconds(10));
+			Run("wait 0.1");
+			Assert.False(Shown("NewRecordDialog"));
+			GameController.Instance.OpenTopScore("level1", 450f, TimeSpan.FromSeconds(120));
+			Run("wait 0.1", "type NewRecordName N", "click NewRecordOk");
+			Assert.Equal("N", Text("TopScore/Level1/Row4/name"));
+			TopScoreData saved = JsonUtility.FromJson<TopScoreData>(File.ReadAllText(path));
+			Assert.Equal("N", saved.level1[4].Name);
+			Assert.Empty(Engine.Errors);
+		}
 	}
 }

@@ -116,7 +116,7 @@ namespace Game.Draty
                 return;
 
             var scores = TopScoreData.GetTopScore(gamePlanId);
-            if (scores.Count < RECORDS || scores.Last().ScoreTimeTicks > newBestScore.Ticks)
+            if (scores.Count < RECORDS || Comparison(new TopScoreDataRecord(string.Empty, price, newBestScore), scores.Last()) < 0)
             {
                 OpenNewRecordDialog(gamePlanId, price, newBestScore);
             }
