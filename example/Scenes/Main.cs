@@ -277,10 +277,11 @@ namespace Example
 			screen.topPanel = Ui<TopPanel>("TopPanel", screen.transform, 0f, 80f);
 			ResponsiveGridContent grid = Ui<ResponsiveGridContent>("Grid", screen.transform);
 			string[] items = { "Mesto", "OAplikaci", "Napoveda", "Domacnost" };
+			grid.initChilds = new ResponsiveChildView[items.Length];
 			for (int i = 0; i < items.Length; i++)
 			{
 				Button item = Button("MenuItem" + i, grid.transform, null, items[i], 200f, 200f);
-				item.gameObject.AddComponent<ResponsiveChildView>();
+				grid.initChilds[i] = item.gameObject.AddComponent<ResponsiveChildView>();
 				item.onClick.AddPersistentListener(screen, "MenuItemSelected", i);
 			}
 			screen.hideOnDesktop = new GameObject[] { Ui<Image>("MobileOnly", screen.topPanel.transform, 60f, 60f).gameObject };

@@ -92,6 +92,8 @@ namespace Game.Tests
 			AppRun.Do("wait 3", "click Logo", "wait 1");
 			HomepageScreen home = Object.FindObjectOfType<HomepageScreen>();
 			Assert.False(home.hideOnDesktop[0].activeSelf);
+			Assert.Equal(new[] { new Vector2(240f, 0f), new Vector2(960f, 0f), new Vector2(240f, -540f), new Vector2(960f, -540f) },
+				System.Array.ConvertAll(home.GetComponentsInChildren<UnityTools.UI.ResponsiveChildView>(), v => v.Position));
 			AppRun.Do("click OAplikaci", "wait 0.1");
 			Assert.Equal("localGame://pages/About/index.html", PageBrowser().Url);
 			AppRun.Do("click Napoveda", "wait 0.1");
