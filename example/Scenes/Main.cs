@@ -62,8 +62,18 @@ namespace Example
 		{
 			ContentManager manager = Ui<ContentManager>(name, parent);
 			manager.contentPrefabs = manager.gameObject.AddComponent<ContentPrefabs>();
-			manager.contentPrefabs.prefabs = new ContentBase[] { DesktopHtml(), MobileHtml(), Prefab(Ui<WebGLHtmlContent>("WebGLHtmlContent", null)) };
+			manager.contentPrefabs.prefabs = new ContentBase[] { DesktopHtml(), MobileHtml(), Prefab(Ui<WebGLHtmlContent>("WebGLHtmlContent", null)),
+				Panel("PokusContent", "Pokus", "Obsah podle třídy."), Panel("ElektrarnaContent", "O elektrárně", "Elektrárna vyrábí proud pro celé město.") };
 			return manager;
+		}
+
+		/// <summary>A content prefab named by a mapping's ContentClass or a config file's Class: a plain ContentBase with static UI.</summary>
+		static ContentBase Panel(string name, string title, string text)
+		{
+			ContentBase content = Ui<ContentBase>(name, null);
+			Label("Title", content.transform, title, 600f).rectTransform.anchoredPosition = new Vector2(0f, 40f);
+			Label("Text", content.transform, text, 600f);
+			return Prefab(content);
 		}
 
 		static ContentBase DesktopHtml()

@@ -61,6 +61,8 @@ namespace Game.Tests
 			AppRun.Do("key Escape");
 			Assert.False(Screen.menuPhone.Opened);
 			Assert.True(GameObject.Find("MenuPhoneButton") != null);
+			AppRun.Do("click Elektrárna", "wait 2", "click MenuPhoneButton", "click O elektrárně", "wait 1");
+			Assert.Equal("ElektrarnaContent", Object.FindObjectOfType<ContentBase>().name);
 			Assert.Empty(Engine.Errors);
 		}
 
@@ -69,8 +71,11 @@ namespace Game.Tests
 		{
 			AppRun.Start();
 			AppRun.Do("wait 3", "click Elektrárna", "wait 2", "click Info", "wait 2");
-			Assert.Null(PageBrowser().Url);
-			AppRun.Do("key Escape", "wait 1", "key Escape", "wait 2", "click About", "wait 2");
+			Assert.Equal(new Vector2(1647f, 1080f), Object.FindObjectOfType<ContentBase>().RectTransform.sizeDelta);
+			Assert.Contains("ElektrarnaContent\n    Title \"O elektrárně\"", AppRun.Do("print Menu/ContentManager"));
+			AppRun.Do("key Escape", "wait 1", "key Escape", "wait 2", "click Pokus", "wait 2");
+			Assert.Contains("PokusContent\n    Title \"Pokus\"", AppRun.Do("print Menu/ContentManager"));
+			AppRun.Do("click About", "wait 2");
 			Assert.Equal("localGame://pages/About/about_desktop.html", PageBrowser().Url);
 			AppRun.Do("js openUrl https://example.org/page");
 			Assert.Equal("https://example.org/page", Application.LastOpenedUrl);
