@@ -10,6 +10,9 @@ namespace Example
 {
 	public static class Program
 	{
+		/// <summary>The app's own ping address; --ping-url replaces it for one run.</summary>
+		static readonly string DefaultPingUrl = Game.InternetChecker.PingUrl;
+
 		public static int Main(string[] args)
 		{
 			Start(args);
@@ -40,6 +43,13 @@ namespace Example
 			Application.SetPlatform(RuntimePlatform.WindowsPlayer);
 			Screen.SetSize(1920, 1080);
 			Screen.SetDpi(96f);
+			Game.InternetChecker.PingUrl = DefaultPingUrl;
+			Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+			if (Array.IndexOf(args, "--offline") >= 0)
+			{
+				Application.internetReachability = NetworkReachability.NotReachable;
+				args = Array.FindAll(args, a => a != "--offline");
+			}
 			string scene = "Boot";
 			for (int i = 0; i + 1 < args.Length; i += 2)
 			{
@@ -59,6 +69,9 @@ namespace Example
 					case "--data":
 						Directory.CreateDirectory(value);
 						Application.SetPersistentDataPath(Path.GetFullPath(value));
+						break;
+					case "--ping-url":
+						Game.InternetChecker.PingUrl = value;
 						break;
 					case "--obb-server":
 						Game.InstallScreen.ObbServerPrefix = value;

@@ -7,6 +7,7 @@ namespace Game
 	public class InternetChecker : MonoBehaviour
 	{
 		public static bool internetAvailable = true;
+		public static string PingUrl = "http://www.ping-host.example/ping.txt";
 		
 		bool running = false;
 		RestClient restClient;
@@ -27,7 +28,7 @@ namespace Game
 				return;
 			}
 			
-			restClient = new RestClient("http://www.ping-host.example/ping.txt", HttpMethod.Get, 5, 5);
+			restClient = new RestClient(PingUrl, HttpMethod.Get, 5, 5);
 			restClient.Finished += Success;
 			restClient.Failed += Fail;
 

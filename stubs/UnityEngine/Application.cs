@@ -69,8 +69,8 @@ namespace UnityEngine
 			get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); }
 		}
 
-		/// <summary>Always reachable through the local network.</summary>
-		public static NetworkReachability internetReachability { get; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+		/// <summary>Reachable through the local network (settable in the stand-in: the example's --offline sets NotReachable).</summary>
+		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 
 		public static int targetFrameRate { get; set; } = -1;
 

@@ -24,7 +24,7 @@ namespace Game.Tests
 		}
 
 		/// <summary>An HTTP server on 127.0.0.1 for one test: path → handler (404 for others); stopped by Dispose.</summary>
-		sealed class Server : IDisposable
+		internal sealed class Server : IDisposable
 		{
 			readonly HttpListener listener = new HttpListener();
 			public readonly string Url = "http://127.0.0.1:" + FreePort() + "/";

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Net;
 using Game;
 using UnityEngine;
 using UnityEngine.UI;
@@ -143,6 +145,16 @@ namespace Game.Tests
 			AppRun.Do("click OK", "click Video", "click ZAVŘÍT");
 			Assert.Equal(1, closed);
 			Assert.False(Screen.popup.gameObject.activeSelf);
+
+			AppRun.Start("--platform", "Android", "--screen", "1080x1920", "--dpi", "440", "--offline");
+			AppRun.Do("wait 3", "click Elektrárna", "wait 2", "click MenuPhoneButton", "click Video", "wait 1");
+			Assert.True(Screen.popup.gameObject.activeSelf);
+			using (DownloadTests.Server server = new DownloadTests.Server(new Dictionary<string, System.Action<HttpListenerContext>> { { "/ping.txt", c => { } } }))
+			{
+				AppRun.Start("--ping-url", server.Url + "ping.txt");
+				AppRun.Do("wait 3", "click Elektrárna", "wait 2", "click Video", "wait 2");
+				Assert.Equal("localGame://pages/Video/video.html", PageBrowser().Url);
+			}
 		}
 	}
 }
