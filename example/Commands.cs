@@ -153,7 +153,7 @@ namespace Example
 			Engine.Step();
 		}
 
-		/// <summary>The active hierarchy (or the part below nameOrPath) with texts, slider values and toggle states.</summary>
+		/// <summary>The active hierarchy (or the part below nameOrPath) with texts, slider values, toggle states and mesh renderers' materials and shadows.</summary>
 		public static string Print(string nameOrPath = null)
 		{
 			StringBuilder output = new StringBuilder();
@@ -189,6 +189,10 @@ namespace Example
 			InputField input = t.GetComponent<InputField>();
 			if (input != null)
 				output.Append(" [input \"").Append(input.text).Append("\"]");
+			MeshRenderer mesh = t.GetComponent<MeshRenderer>();
+			if (mesh != null)
+				output.Append(" [materials ").Append(string.Join(", ", Array.ConvertAll(mesh.sharedMaterials, m => m.name)))
+					.Append("; cast shadows ").Append(mesh.shadowCastingMode).Append("; receive shadows ").Append(mesh.receiveShadows ? "on]" : "off]");
 			output.Append('\n');
 			for (int i = 0; i < t.childCount; i++)
 				Print(t.GetChild(i), depth + 1, output);

@@ -1,7 +1,7 @@
 // The MainMenu scene: the 3D city (made up, small). A camera with the three camera controls, a camera setup and a
 // location point for each place (the games, a detail scene, a content id, the pan camera, a description only), the
-// label manager with its canvas and label template, buildings on layer "Collider Model", the pan limits box and two
-// pylon groups with a power-line renderer prefab.
+// label manager with its canvas and label template, buildings on layer "Collider Model" with mesh renderers, a sun light,
+// a terrain, the pan limits box and two pylon groups with a power-line renderer prefab.
 using Game;
 using Game.Pylons;
 using UnityEngine;
@@ -45,6 +45,8 @@ namespace Example
 			tower.showDescriptionOnly = true;
 			tower.description = "Rozhledna stojí za věží.";
 			Building(city, new Vector3(0f, 6f, 5f), new Vector3(6f, 12f, 6f));
+			Node<Light>("Sun");
+			Node<Terrain>("Terrain");
 			Node("PanLimits", null, typeof(BoxCollider), typeof(MoveCameraControlLimits)).transform.localScale = new Vector3(100f, 1f, 80f);
 			Node<FilterObject>("Trafostanice", plant.transform).caption = "Energetika";
 			Node<FilterObject>("Stožár", city).caption = "Vedení";
@@ -94,10 +96,11 @@ namespace Example
 			return setup;
 		}
 
-		/// <summary>A building's collider on layer "Collider Model" (it hides the labels behind it).</summary>
+		/// <summary>A building's collider on layer "Collider Model" (it hides the labels behind it) and its mesh renderer with a material.</summary>
 		static Collider Building(Transform parent, Vector3 centre, Vector3 size)
 		{
-			Transform building = Node("Building", parent, typeof(BoxCollider)).transform;
+			Transform building = Node("Building", parent, typeof(BoxCollider), typeof(MeshRenderer)).transform;
+			building.GetComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null) { name = "Concrete" };
 			building.gameObject.layer = LayerMask.NameToLayer("Collider Model");
 			building.position = centre;
 			building.localScale = size;

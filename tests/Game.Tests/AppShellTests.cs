@@ -147,10 +147,19 @@ namespace Game.Tests
 			string[] clicks = { "click DebugButton", "click DebugButton", "click DebugButton", "click DebugButton", "click DebugButton", "click DebugButton" };
 			AppRun.Do(clicks);
 			Assert.NotNull(GameObject.Find("DebugPanel"));
-			new GameObject("Sun").AddComponent<Light>();
+			Assert.NotEmpty(Object.FindObjectsOfType<Light>());
+			Assert.NotNull(GameObject.Find("Terrain"));
+			Assert.Contains("Building [materials Concrete; cast shadows On; receive shadows on]", AppRun.Do("print City"));
 			AppRun.Do("click DebugAction2");
 			Assert.Null(GameObject.Find("DebugPanel"));
 			Assert.Empty(Object.FindObjectsOfType<Light>());
+			for (int i = 3; i <= 5; i++)
+			{
+				AppRun.Do(clicks);
+				AppRun.Do("click DebugAction" + i);
+			}
+			Assert.Contains("Building [materials Default; cast shadows Off; receive shadows off]", AppRun.Do("print City"));
+			Assert.Null(GameObject.Find("Terrain"));
 		}
 
 		[Fact]
