@@ -35,7 +35,8 @@ namespace Example
 						Click(line.Trim().Substring(6));
 						break;
 					case "mouse":
-						Input.SetMouse(new Vector3(F(w[2]), F(w[3])), w[1] != "up");
+						bool right = w.Length > 4 && w[4] == "right";
+						Input.SetMouse(new Vector3(F(w[2]), F(w[3])), w[1] != "up" && !right, w[1] != "up" && right);
 						Engine.Step();
 						break;
 					case "drag":
@@ -47,6 +48,9 @@ namespace Example
 						break;
 					case "pinch":
 						Pinch(new Vector2(F(w[1]), F(w[2])), F(w[3]));
+						break;
+					case "twist":
+						Twist(new Vector2(F(w[1]), F(w[2])), F(w[3]));
 						break;
 					case "key":
 						Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1]));
@@ -126,6 +130,21 @@ namespace Example
 				float half = 50f + delta * i / frames / 2f;
 				Input.SetTouches(new Touch { fingerId = 0, position = center - new Vector2(half, 0f) },
 					new Touch { fingerId = 1, position = center + new Vector2(half, 0f) });
+				Engine.Step();
+			}
+			Input.SetTouches();
+			Engine.Step();
+		}
+
+		/// <summary>Two touches 100 pixels apart turning around the centre by the given degrees (counter-clockwise).</summary>
+		static void Twist(Vector2 center, float degrees)
+		{
+			const int frames = 10;
+			for (int i = 0; i <= frames; i++)
+			{
+				float angle = degrees * i / frames * Mathf.Deg2Rad;
+				Vector2 arm = new Vector2(50f * Mathf.Cos(angle), 50f * Mathf.Sin(angle));
+				Input.SetTouches(new Touch { fingerId = 0, position = center - arm }, new Touch { fingerId = 1, position = center + arm });
 				Engine.Step();
 			}
 			Input.SetTouches();

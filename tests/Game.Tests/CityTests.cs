@@ -117,21 +117,10 @@ namespace Game.Tests
 			AppRun.Do("mouse down 960 540", "mouse move 1900 40", "wait 1", "mouse up 1900 40");
 			Near(new Vector3(-50f, 0f, 40f), target.position);
 
-			Input.SetMouse(new Vector3(960f, 540f), false, true);
-			AppRun.Do("wait 0.1");
-			Input.SetMouse(new Vector3(1056f, 1000f), false, true);
-			AppRun.Do("wait 1", "mouse up 1056 1000");
+			AppRun.Do("mouse down 960 540 right", "mouse move 1056 1000 right", "wait 1", "mouse up 1056 1000 right");
 			Assert.Equal(5f, Cam.eulerAngles.x, 1);
 			Assert.Equal(60f, Cam.eulerAngles.y, 1);
-			for (int i = 0; i <= 10; i++)
-			{
-				float a = i * 3f * Mathf.Deg2Rad;
-				Input.SetTouches(new Touch { fingerId = 0, position = new Vector2(960f, 540f) },
-					new Touch { fingerId = 1, position = new Vector2(960f + 100f * Mathf.Cos(a), 540f + 100f * Mathf.Sin(a)) });
-				AppRun.Do("wait 0.034");
-			}
-			Input.SetTouches();
-			AppRun.Do("wait 1");
+			AppRun.Do("twist 960 540 30", "wait 1");
 			Assert.Equal(90f, Cam.eulerAngles.y, 1);
 
 			AppRun.Do("scroll -50", "wait 1");
