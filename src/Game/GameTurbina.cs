@@ -21,6 +21,8 @@ namespace Game
 
         float maxForce;
 
+        TurbinaGameAnimation turbinaAnimation;
+
         public override void Init()
         {
             startButton.SetActive(true);
@@ -81,6 +83,7 @@ namespace Game
             }
 
             progressPanel.Value = maxForce;
+            (turbinaAnimation ?? (turbinaAnimation = FindObjectOfType<TurbinaGameAnimation>())).SetAnimationSpeed(maxForce);
             var progress = Mathf.Floor(3000 * maxForce);
             progressPanel.ProgressText = progress + " ot./min.";
         }

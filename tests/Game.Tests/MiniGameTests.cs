@@ -135,8 +135,13 @@ namespace Game.Tests
 			Assert.Equal("Foukej do mikrofonu...", Text("text"));
 			AppRun.Do("mic 0.5 1");
 			Assert.InRange(Number("progressText"), 400, 1800);
+			Animator animator = GameObject.Find("Turbina").GetComponent<Animator>();
+			Assert.Equal(GameObject.Find("slider").GetComponent<Slider>().value, animator.speed);
+			Assert.Null(GameObject.Find("Para"));
 			AppRun.Do("mic 0.5 6");
 			Assert.Equal("3000 ot./min.", Text("progressText"));
+			Assert.Equal(1f, animator.speed);
+			Assert.NotNull(GameObject.Find("Para"));
 			Assert.StartsWith("Turbína se otáčí rychlostí 3 000 ot./min.", Text("title"));
 			OkBackToCity();
 		}
