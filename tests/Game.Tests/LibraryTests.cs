@@ -104,10 +104,16 @@ namespace Game.Tests
 			timer.Tick += () => ticks++;
 			timer.Completed += (sender, args) => completed++;
 			timer.Start();
+			int frames = 0;
+			Timer everyFrame = new Timer(0f);
+			everyFrame.Tick += () => frames++;
+			everyFrame.Start();
 			AppRun.Do("wait 2");
 			Assert.Equal(2, ticks);
 			Assert.Equal(1, completed);
 			Assert.False(timer.Running);
+			Assert.Equal(60, frames);
+			everyFrame.Dispose();
 			Assert.Empty(Engine.Errors);
 		}
 

@@ -60,9 +60,9 @@ namespace UnityTools.Timers
 		{
 			Validate();
 
-			for (int i = 0; i < timers.Count; i++)
+			foreach (Timer timer in timers.ToArray())
 			{
-				timers[i].Update(deltaTime);
+				timer.Update(deltaTime);
 			}
 		}
 
