@@ -303,8 +303,8 @@ namespace Game.Tests
 				ball.GetComponent<Touchable>().multipleTouches = true;
 				ball.GetComponent<Pinchable>().scaleEnabled = true;
 			});
-			// 108 screen pixels per world unit: the box spans 906..1014 around the centre 960, 540
-			string log = AppRun.Do("mouse down 960 540", "mouse up 960 540", "mouse down 1000 540", "wait 1.1", "mouse up 1000 540", "mouse down 800 540", "mouse up 800 540");
+			// 108 screen pixels per world unit: the box spans 906..1014 around the centre 960, 540; a 2 px wobble is still a tap
+			string log = AppRun.Do("mouse down 960 540", "mouse move 962 540", "mouse move 960 540", "mouse up 960 540", "mouse down 1000 540", "wait 1.1", "mouse up 1000 540", "mouse down 800 540", "mouse up 800 540");
 			Assert.Equal(1, Count(log, "OnTap\n"));
 			Assert.Equal(1, Count(log, "OnTapAndHold"));
 			AppRun.Do("drag 960 540 1176 648 0.3");

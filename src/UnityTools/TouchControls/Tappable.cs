@@ -14,7 +14,7 @@ namespace UnityTools.TouchControls
         public PropagationType propagationType;
 
         private bool touchDown;
-        private Vector2 touchMoveDelta;
+        private Vector3 touchMoveDelta;
         private float tapAndHoldTimeCounter;
         private int multiTapCounter;
         private float multiTapTimeCounter;
@@ -102,9 +102,9 @@ namespace UnityTools.TouchControls
             if (touchDown == true)
             {
                 lastTouch = touch;
-                Vector3 deltaPosition = GetCamera().ScreenToWorldPoint(new Vector3(touch.deltaPosition.x, touch.deltaPosition.y, 0.0f));
-                Vector2 deltaPosition2D = new Vector2(deltaPosition.x, deltaPosition.y);
-                touchMoveDelta += deltaPosition2D;
+                Camera camera = GetCamera();
+                float depth = camera.WorldToScreenPoint(transform.position).z;
+                touchMoveDelta += camera.ScreenToWorldPoint(new Vector3(touch.position.x, touch.position.y, depth)) - camera.ScreenToWorldPoint(new Vector3(touch.position.x - touch.deltaPosition.x, touch.position.y - touch.deltaPosition.y, depth));
                 float magnitude = touchMoveDelta.magnitude;
                 if (magnitude >= tapRadius)
                 {
