@@ -257,6 +257,13 @@ namespace Game.Tests
 			}
 		}
 
+		/// <summary>The next run for the test below: prints whether a PackageManager over the data folder and repository sees "maps" installed.</summary>
+		public static void Main(string[] args)
+		{
+			Application.SetPersistentDataPath(args[0]);
+			Console.Write(new PackageManager(args[1], args[2], "http://127.0.0.1/pkgs", ".zip").IsPackageInstalled("maps"));
+		}
+
 		[Fact]
 		public void PackageManagerDownloadsUnpacksAndRemembersPackages()
 		{
@@ -293,6 +300,8 @@ namespace Game.Tests
 				Assert.True(again.IsPackageInstalled("maps"));
 				Assert.True(again.HasPackage("gone"));
 				Assert.False(again.IsPackageInstalled("gone"));
+				Process next = Process.Start(new ProcessStartInfo("dotnet") { ArgumentList = { typeof(DownloadTests).Assembly.Location, dir, repo, root }, RedirectStandardOutput = true });
+				Assert.Equal("True", next.StandardOutput.ReadToEnd());
 				Assert.Empty(Engine.Errors);
 			}
 		}

@@ -155,7 +155,7 @@ namespace UnityTools.IO
         {
             get
             {
-                return "packagemanager." + packageLocalRepository.GetHashCode();
+                return "packagemanager." + packageLocalRepository;
             }
         }
 
