@@ -515,6 +515,9 @@ namespace Game.Tests
 			UnityEngine.Screen.SetDpi(0f);
 			AppRun.Do("wait 0.1");
 			Assert.Equal(96f / 72f, root.scaleFactor, 4);
+			scaler.gameObject.AddComponent<DpiCanvasScalerController>().dpi = 216;
+			AppRun.Do("wait 0.1");
+			Assert.Equal(3f, root.scaleFactor);
 			Assert.Empty(Engine.Errors);
 		}
 

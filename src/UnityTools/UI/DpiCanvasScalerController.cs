@@ -7,6 +7,11 @@ namespace UnityTools.UI
 	{
 		public int dpi;
 
+		private void Update()
+		{
+			ForceDpi();
+		}
+
 		private void ForceDpi()
 		{
 			var scaler = GetComponent<DpiCanvasScaler>();
