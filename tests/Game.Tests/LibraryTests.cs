@@ -388,6 +388,11 @@ namespace Game.Tests
 			AppRun.Do("wait 0.1");
 			Assert.Equal(165f, b.anchoredPosition.x);
 			Assert.Equal(285f, row.rect.width);
+			UnityEngine.Object.Destroy(a.gameObject);
+			AppRun.Do("wait 0.1");
+			row.GetComponent<HorizontalLayoutAlign>().UpdateLayout();
+			Assert.Equal(15f, b.anchoredPosition.x);
+			Assert.Equal(135f, row.rect.width);
 
 			column.UpdateLayout();
 			Assert.Equal(-49f, column.transform.GetChild(1).GetComponent<RectTransform>().anchoredPosition.y);
