@@ -23,6 +23,14 @@ namespace Game
 
         TurbinaGameAnimation turbinaAnimation;
 
+        TurbinaGameAnimation TurbinaGameAnimation
+        {
+            get
+            {
+                return turbinaAnimation ?? (turbinaAnimation = GameObject.FindObjectOfType<TurbinaGameAnimation>());
+            }
+        }
+
         public override void Init()
         {
             startButton.SetActive(true);
@@ -83,7 +91,7 @@ namespace Game
             }
 
             progressPanel.Value = maxForce;
-            (turbinaAnimation ?? (turbinaAnimation = FindObjectOfType<TurbinaGameAnimation>())).SetAnimationSpeed(maxForce);
+            TurbinaGameAnimation.SetAnimationSpeed(maxForce);
             var progress = Mathf.Floor(3000 * maxForce);
             progressPanel.ProgressText = progress + " ot./min.";
         }
