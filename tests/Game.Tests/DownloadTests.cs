@@ -258,7 +258,7 @@ namespace Game.Tests
 		}
 
 		/// <summary>The next run for the test below: prints whether a PackageManager over the data folder and repository sees "maps" installed.</summary>
-		public static void Main(string[] args)
+		static void Main(string[] args)
 		{
 			Application.SetPersistentDataPath(args[0]);
 			Console.Write(new PackageManager(args[1], args[2], "http://127.0.0.1/pkgs", ".zip").IsPackageInstalled("maps"));
