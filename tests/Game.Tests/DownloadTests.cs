@@ -257,9 +257,15 @@ namespace Game.Tests
 			}
 		}
 
-		/// <summary>The next run for the test below: prints whether a PackageManager over the data folder and repository sees "maps" installed.</summary>
+		/// <summary>The next run for the test below: prints whether a PackageManager over the data folder and repository sees "maps" installed; with one argument, Config's "Scale" read under that culture.</summary>
 		static void Main(string[] args)
 		{
+			if (args.Length == 1)
+			{
+				System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo(args[0]);
+				Console.Write(UnityTools.Core.Config.GetFloat("Scale") * 2);
+				return;
+			}
 			Application.SetPersistentDataPath(args[0]);
 			Console.Write(new PackageManager(args[1], args[2], "http://127.0.0.1/pkgs", ".zip").IsPackageInstalled("maps"));
 		}

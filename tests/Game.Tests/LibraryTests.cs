@@ -124,6 +124,18 @@ namespace Game.Tests
 			Assert.Contains("openUrl", Config.GetString("WebView.JavaScript.Links"));
 			Assert.Equal("", Config.GetString("Missing"));
 			Assert.Equal(0, Config.GetInt("Missing"));
+			string config = Path.Combine(Resources.RootFolder, "Config", "Config.xml"), shipped = File.ReadAllText(config);
+			File.WriteAllText(config, shipped.Replace("</Config>", "<Scale>1.5</Scale></Config>"));
+			try
+			{
+				// a new run reads the config afresh, under a culture with a decimal comma
+				var next = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("dotnet") { ArgumentList = { typeof(LibraryTests).Assembly.Location, "cs-CZ" }, RedirectStandardOutput = true });
+				Assert.Equal("3", next.StandardOutput.ReadToEnd());
+			}
+			finally
+			{
+				File.WriteAllText(config, shipped);
+			}
 			Assert.Equal("Město", Locale.GetString("SceneName.MainMenu"));
 			Assert.Equal("[Missing]", Locale.GetString("Missing"));
 

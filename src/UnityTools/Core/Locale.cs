@@ -58,7 +58,7 @@ namespace UnityTools.Core
                 InitDictionary();
             //Return value if exists
             if (dictionary.ContainsKey(key))
-                return float.Parse(dictionary[key]);
+                return float.Parse(dictionary[key], System.Globalization.CultureInfo.InvariantCulture);
             //Return default
             return 0;
         }
