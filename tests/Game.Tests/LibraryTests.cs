@@ -172,6 +172,8 @@ namespace Game.Tests
 			Settings.SetInt("Volume", 7);
 			Settings.SetEnum("Platform", RuntimePlatform.Android);
 			Assert.Equal(RuntimePlatform.Android, Settings.GetEnum<RuntimePlatform>("Platform"));
+			Assert.Equal(default(RuntimePlatform), Settings.GetEnum<RuntimePlatform>("NeverSaved"));
+			Assert.Equal(default(RuntimePlatform), Settings.GetEnum<RuntimePlatform>("NeverSaved"));
 			Settings.ForceSave();
 			string saved = File.ReadAllText(Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"));
 			Assert.Contains("\"Settings.Volume\": 7", saved);

@@ -193,7 +193,7 @@ namespace UnityTools.Core
             }
 
             //Try to parse it
-            string sValue = PlayerPrefs.GetString(PlayerPrefsPrefix + key, string.Empty);
+            string sValue = PlayerPrefs.GetString(PlayerPrefsPrefix + key, default(T).ToString());
             stringData[key] = sValue;
             T value = (T)Enum.Parse(typeof(T), sValue, true);
             return value;
