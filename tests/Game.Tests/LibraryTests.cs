@@ -189,6 +189,7 @@ namespace Game.Tests
 			{
 				writer.WriteRow(new CsvRow { "Name", "Note" });
 				writer.WriteRow(new CsvRow { "Kolar", "says \"hi\", twice" });
+				writer.WriteRow(new CsvRow { "Horak", "two\nlines" });
 			}
 			Assert.Equal("Kolar,\"says \"\"hi\"\", twice\"", File.ReadAllLines(path)[1]);
 			using (CsvFileReader reader = new CsvFileReader(path))
@@ -197,6 +198,8 @@ namespace Game.Tests
 				Assert.True(reader.ReadRow(row));
 				Assert.True(reader.ReadRow(row));
 				Assert.Equal(new[] { "Kolar", "says \"hi\", twice" }, row);
+				Assert.True(reader.ReadRow(row));
+				Assert.Equal(new[] { "Horak", "two\nlines" }, row);
 				Assert.False(reader.ReadRow(row));
 			}
 			File.Delete(path);

@@ -38,8 +38,12 @@ namespace UnityTools.IO
                     /// Parse quoted value
                     int start = pos;
 
-                    while (pos < row.LineText.Length)
+                    while (pos < row.LineText.Length || !EndOfStream)
                     {
+                        /// A quoted value goes on over a line break
+                        if (pos == row.LineText.Length)
+                            row.LineText += "\n" + ReadLine();
+
                         /// Test for quote character
                         if (row.LineText[pos] == '"')
                         {

@@ -26,9 +26,9 @@ namespace UnityTools.IO
                 if (!firstColumn)
                     builder.Append(',');
 
-                /// Implement special handling for values that contain comma or quote
+                /// Implement special handling for values that contain comma, quote or line break
                 /// Enclose in quotes and double up any double quotes
-                if (value.IndexOfAny(new char[] { '"', ',' }) != -1)
+                if (value.IndexOfAny(new char[] { '"', ',', '\r', '\n' }) != -1)
                     builder.AppendFormat("\"{0}\"", value.Replace("\"", "\"\""));
                 else
                     builder.Append(value);
