@@ -232,6 +232,7 @@ namespace Game.Tests
 			Assert.True(home.RectTransform.anchoredPosition.x < 0f);
 			Assert.Null(EventSystem.current);
 			Assert.False(manager.OpenScreen(new OpenScreenParams("Home")));
+			Assert.False(manager.Back());
 			AppRun.Do("wait 0.3");
 			Assert.True(home == null);
 			Assert.Equal(Vector2.zero, detail.RectTransform.anchoredPosition);
@@ -242,6 +243,9 @@ namespace Game.Tests
 			AppRun.Do("wait 0.1");
 			Assert.True(detail == null);
 			Assert.Equal("HomeTablet", manager.GetComponentInChildren<TestScreen>().name);
+			Assert.False(manager.OpenScreen(new OpenScreenParams("Missing")));
+			AppRun.Do("wait 0.1");
+			Assert.True(manager.GetComponentInChildren<TestScreen>().IsActive);
 			Assert.False(manager.Back());
 
 			UnityEngine.Screen.SetSize(1280, 720);

@@ -156,10 +156,15 @@ namespace UnityTools.Screens
 				var openScreenParams = historyStack.Pop();
 
 				historyStackLocked = true;
-				OpenScreen(openScreenParams, true, true);
+				bool opened = OpenScreen(openScreenParams, true, true);
 				historyStackLocked = false;
 
-				return true;
+				if (!opened)
+				{
+					historyStack.Push(openScreenParams);
+				}
+
+				return opened;
 			}
 
 			if(currentScreen != null)
@@ -168,10 +173,10 @@ namespace UnityTools.Screens
 				if (back != null)
 				{
 					historyStackLocked = true;
-					OpenScreen(back, true, true);
+					bool opened = OpenScreen(back, true, true);
 					historyStackLocked = false;
 
-					return true;
+					return opened;
 				}
 			}
 
@@ -258,7 +263,7 @@ namespace UnityTools.Screens
 		/// <param name="screenSwitchAnimation">Screen switch animation.</param>
 		public bool OpenScreen(OpenScreenParams openScreenParams, ScreenSwitchAnimation screenSwitchAnimation)
 		{
-			if (Locked)
+			if (Locked || GetScreenPrefab(openScreenParams.ScreenName) == null)
 			{
 				return false;
 			}
