@@ -305,7 +305,7 @@ namespace UnityTools.Data
             string serializedContent = string.Empty;
             try
             {
-                inputFile = new System.IO.StreamReader(System.IO.File.Open(path, System.IO.FileMode.Open), System.Text.Encoding.UTF8);
+                inputFile = new System.IO.StreamReader(System.IO.File.OpenRead(path), System.Text.Encoding.UTF8);
                 serializedContent = inputFile.ReadToEnd();
             }
             catch (Exception ex)

@@ -56,6 +56,13 @@ namespace UnityTools.IO
 
         private void ArchiveUnpackFailedHandler(ArchiveUnpacker sender, ArchiveUnpackError error, string message)
         {
+            // Cancel releases the behaviour itself
+            if (error != ArchiveUnpackError.Canceled)
+            {
+                GameObject.Destroy(behaviour.gameObject);
+                behaviour = null;
+            }
+
             OnArchiveUnpackFailed(error, message);
         }
     }

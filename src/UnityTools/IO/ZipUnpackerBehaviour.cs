@@ -20,7 +20,7 @@ namespace UnityTools.IO
         private ArchiveUnpackError errorType;
         private string errorMessage;
 
-        private bool hasProgress;
+        private volatile bool hasProgress;
         private string filePath;
         private int fileCurrent;
         private int filesTotal;
@@ -136,7 +136,6 @@ namespace UnityTools.IO
                     String entryFileName = entry.Name;
 
                     byte[] buffer = new byte[4096];
-                    Stream zipStream = zf.GetInputStream(entry);
 
                     String fullZipToPath = Path.Combine(targetDirectory, entryFileName);
                     string rootPath = Path.GetFullPath(targetDirectory);
@@ -154,12 +153,13 @@ namespace UnityTools.IO
                         Directory.CreateDirectory(directoryName);
 
                     // Notify progress
-                    hasProgress = true;
                     filePath = fullZipToPath;
                     fileCurrent = i + 1;
                     filesTotal = (int)zf.Count;
+                    hasProgress = true;
 
-                    // The "using" will close the stream even if an exception occurs.
+                    // The "using" will close the streams even if an exception occurs.
+                    using (Stream zipStream = zf.GetInputStream(entry))
                     using (FileStream streamWriter = File.Create(fullZipToPath))
                     {
                         StreamUtils.Copy(zipStream, streamWriter, buffer);
