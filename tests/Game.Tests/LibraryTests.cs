@@ -361,6 +361,11 @@ namespace Game.Tests
 			part.selectionType = DragAndDropObject.SelectionType.Nearest;
 			AppRun.Do("drag 960 540 960 900 0.3");
 			Assert.Equal("over;Slot;over;out;none;", events);
+			// locked from a drag-over handler mid-drag: the release still ends the drag on the slot
+			part.DragOver += (target, dragged) => dragged.Locked = true;
+			AppRun.Do("drag 960 900 960 540 0.3", "mouse move 360 540", "wait 0.1");
+			Assert.Equal("over;Slot;over;out;none;over;Slot;", events);
+			Assert.Equal(Vector2.zero, part.RectTransform.anchoredPosition);
 			Assert.Empty(Engine.Errors);
 		}
 

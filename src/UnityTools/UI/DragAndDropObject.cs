@@ -75,7 +75,7 @@ namespace UnityTools.UI
 
 		public virtual void OnPointerUp(PointerEventData eventData)
 		{
-			if (Locked == true) { return; }
+			if (Locked == true && isDown == false) { return; }
 
 			isDown = false;
 
