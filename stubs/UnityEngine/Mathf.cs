@@ -42,6 +42,13 @@ namespace UnityEngine
 			return Clamp(value, 0f, 1f);
 		}
 
+		/// <summary>The shortest difference between two angles in degrees, in -180..180.</summary>
+		public static float DeltaAngle(float current, float target)
+		{
+			float delta = (target - current) - Floor((target - current) / 360f) * 360f;
+			return delta > 180f ? delta - 360f : delta;
+		}
+
 		public static float Lerp(float a, float b, float t)
 		{
 			return a + (b - a) * Clamp01(t);

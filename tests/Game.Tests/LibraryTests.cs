@@ -331,7 +331,10 @@ namespace Game.Tests
 			AppRun.Do("drag 960 540 1176 648 0.3");
 			Assert.True(Vector3.Distance(new Vector3(2f, 1f, 0f), box.transform.position) < 0.001f);
 			AppRun.Do("pinch 1392 540 100");
-			Assert.InRange(ball.transform.localScale.x, 1.9f, 1.95f);
+			Assert.InRange(ball.transform.localScale.x, 1.99f, 2.01f);
+			// fingers 100 px apart closing to 10 px: a tenth of the size, not less by their world distance
+			AppRun.Do("pinch 1392 540 -90");
+			Assert.InRange(ball.transform.localScale.x, 0.199f, 0.201f);
 			Assert.Empty(Engine.Errors);
 		}
 

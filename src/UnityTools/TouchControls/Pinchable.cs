@@ -175,7 +175,7 @@ namespace UnityTools.TouchControls
 
             Vector2 direction = touch2WorldPosition - touch1WorldPosition;
             pinch.angle = ComputeAngle(defaultDirection, direction);
-            pinch.deltaAngle = pinch.angle - lastAngle;
+            pinch.deltaAngle = Mathf.DeltaAngle(lastAngle, pinch.angle);
             lastAngle = pinch.angle;
 
             Vector2 position = ((touch2WorldPosition - touch1WorldPosition) * 0.5f + touch1WorldPosition);
@@ -250,8 +250,9 @@ namespace UnityTools.TouchControls
             if (scaleEnabled == true)
             {
                 Vector3 scale = gameObject.transform.localScale;
-                scale.x += pinch.deltaDistance * scaleRatio;
-                scale.y += pinch.deltaDistance * scaleRatio;
+                float scaleFactor = Mathf.Pow(pinch.currentDistance / (pinch.currentDistance - pinch.deltaDistance), scaleRatio);
+                scale.x *= scaleFactor;
+                scale.y *= scaleFactor;
                 gameObject.transform.localScale = scale;
             }
         }
