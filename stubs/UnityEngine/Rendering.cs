@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net.Http;
 using System.Text;
 
 namespace UnityEngine.Rendering
@@ -329,10 +330,12 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>Loads a local file:// URL (or a plain path) at once: its texture; other URLs fail (no network).</summary>
-	public class WWW : CustomYieldInstruction
+	/// <summary>Loads a local file:// URL (or a plain path) or downloads an http(s) URL (System.Net.Http) at once; error tells a
+	/// failure as Unity's does (the status line for an HTTP error status).</summary>
+	public class WWW : CustomYieldInstruction, IDisposable
 	{
-		readonly byte[] data = new byte[0];
+		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
+		byte[] data;
 
 		public WWW(string url)
 		{
@@ -340,6 +343,27 @@ namespace UnityEngine
 			string path = LocalPath(url);
 			if (path != null && File.Exists(path))
 				data = File.ReadAllBytes(path);
+			else if (url != null && (url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || url.StartsWith("https://", StringComparison.OrdinalIgnoreCase)))
+				Download();
+			else
+				error = "Cannot connect to destination host";
+		}
+
+		void Download()
+		{
+			try
+			{
+				using (HttpResponseMessage response = client.GetAsync(url).GetAwaiter().GetResult())
+				{
+					data = response.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult();
+					if (!response.IsSuccessStatusCode)
+						error = (int)response.StatusCode + " " + response.ReasonPhrase;
+				}
+			}
+			catch (Exception e)
+			{
+				error = e.GetBaseException().Message;
+			}
 		}
 
 		static string LocalPath(string url)
@@ -361,14 +385,25 @@ namespace UnityEngine
 			get { return false; }
 		}
 
-		/// <summary>A new texture of the image's size each time; null when the data is no PNG or JPEG.</summary>
+		public string error { get; private set; }
+
+		/// <summary>As in Unity, a new texture each time: of the image's size, null when nothing came (no connection, no file or
+		/// disposed), and Unity's 8x8 question-mark image when the data is no PNG or JPEG (e.g. an HTTP error page).</summary>
 		public Texture2D texture
 		{
 			get
 			{
+				if (data == null)
+					return null;
 				Texture2D result = new Texture2D(2, 2) { name = Path.GetFileNameWithoutExtension(url ?? "") };
-				return result.LoadImage(data) ? result : null;
+				return result.LoadImage(data) ? result : new Texture2D(8, 8) { name = "?" };
 			}
+		}
+
+		/// <summary>Drops what was loaded (Unity's releases its native download).</summary>
+		public void Dispose()
+		{
+			data = null;
 		}
 	}
 }

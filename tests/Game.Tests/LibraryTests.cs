@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
 using Belsaro.UI;
 using Example;
 using UnityEngine;
@@ -525,6 +526,14 @@ namespace Game.Tests
 			Assert.Equal(-1280f, frames[0].transform.parent.GetComponent<RectTransform>().anchoredPosition.x, 1);
 			Assert.Null(image(0).texture);
 			Assert.False(image(0).gameObject.activeSelf);
+			// a photo that its server no longer has (404): the download's placeholder is not shown as the photo
+			PhotoFrame removed = swipe.AddFrame<PhotoFrame>();
+			using (DownloadTests.Server server = new DownloadTests.Server(new Dictionary<string, Action<HttpListenerContext>>()))
+			{
+				removed.Init(server.Url + "photo_4.jpg");
+				AppRun.Do("wait 0.1");
+			}
+			Assert.Null(removed.GetComponentInChildren<RawImage>(true).texture);
 			AppRun.Do("drag 700 540 1200 540 0.3", "wait 1");
 			Assert.Equal(1, swipe.VisibleIndex);
 			Assert.NotNull(image(0).texture);

@@ -13,6 +13,7 @@ namespace UnityTools.UI {
 		protected RawImage image;
 		protected RectTransform imageRectTransform;
 		protected Coroutine loadCoroutine;
+		protected WWW www;
 		
 		public virtual void Init(string photoUrl) {
 			this.photoUrl = photoUrl;
@@ -80,6 +81,7 @@ namespace UnityTools.UI {
 			if(loadCoroutine != null) {
 				StopCoroutine(loadCoroutine);
 				loadCoroutine = null;
+				www.Dispose();
 			}
 			if(image != null) {
 				if(image.texture != null) {
@@ -102,12 +104,14 @@ namespace UnityTools.UI {
 		}
 		
 		protected virtual IEnumerator LoadTextureAsync() {
-			WWW www = new WWW(photoUrl);
+			www = new WWW(photoUrl);
 			yield return www;
 			loadCoroutine = null;
-			if(www.texture != null) {
+			Texture2D texture = string.IsNullOrEmpty(www.error) ? www.texture : null;
+			www.Dispose();
+			if(texture != null) {
 				ReleaseContent();
-				image.texture = www.texture;
+				image.texture = texture;
 				image.gameObject.SetActive(true);
 				AlignImageSize();
 			}
