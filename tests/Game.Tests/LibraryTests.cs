@@ -537,6 +537,16 @@ namespace Game.Tests
 			AppRun.Do("drag 700 540 1200 540 0.3", "wait 1");
 			Assert.Equal(1, swipe.VisibleIndex);
 			Assert.NotNull(image(0).texture);
+
+			// a strip two and a half pages long: swiping on reaches its end, the last partial page
+			SnapScrollRect strip = SceneKit.Ui<Image>("Strip", swipe.transform.parent, 400f, 100f).gameObject.AddComponent<SnapScrollRect>();
+			strip.GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, 400f);
+			strip.vertical = strip.verticalSnap = false;
+			strip.content = SceneKit.Ui("Row", strip.transform, 1000f, 100f);
+			strip.horizontalIndex = 0;
+			AppRun.Do("drag 1150 940 800 940 0.3", "wait 1", "drag 1150 940 800 940 0.3", "wait 1");
+			Assert.Equal(2, strip.horizontalIndex);
+			Assert.Equal(1f, strip.horizontalNormalizedPosition, 3);
 			Assert.Empty(Engine.Errors);
 		}
 

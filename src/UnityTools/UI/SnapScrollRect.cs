@@ -122,7 +122,7 @@ namespace UnityTools.UI
 			{
 				float viewPortWidth = viewRect.rect.width;
 				float contentWidth = content.rect.width;
-				int num = (int)Mathf.Floor((contentWidth - viewPortWidth) / viewPortWidth);
+				int num = (int)Mathf.Ceil((contentWidth - viewPortWidth) / viewPortWidth - 0.001f);
 
 				if (num < 0)
 					num = 0;
@@ -137,7 +137,7 @@ namespace UnityTools.UI
 			{
 				float viewPortHeight = viewRect.rect.height;
 				float contentHeight = content.rect.height;
-				int num = (int)Mathf.Floor((contentHeight - viewPortHeight) / viewPortHeight);
+				int num = (int)Mathf.Ceil((contentHeight - viewPortHeight) / viewPortHeight - 0.001f);
 
 				if (num < 0)
 					num = 0;
@@ -256,7 +256,7 @@ namespace UnityTools.UI
 
 			float num = index * viewPortWidth;
 
-			return num / (contentWidth - viewPortWidth);
+			return Mathf.Min(num / (contentWidth - viewPortWidth), 1);
 		}
 
 		public virtual float VerticalIndexToNormalizedPosition(int index)
@@ -269,7 +269,7 @@ namespace UnityTools.UI
 
 			float num = index * viewPortHeight;
 
-			return num / (contentHeight - viewPortHeight);
+			return Mathf.Min(num / (contentHeight - viewPortHeight), 1);
 		}
 
 		public virtual int HorizontalNormalizedPositionToIndex(float normalizedPosition)
@@ -282,7 +282,7 @@ namespace UnityTools.UI
 
 			float num1 = (contentWidth - viewPortWidth) * normalizedPosition;
 
-			return (int)Mathf.Round(num1 / viewPortWidth);
+			return Mathf.Approximately(normalizedPosition, 1) ? maxHorizontalIndex : (int)Mathf.Round(num1 / viewPortWidth);
 		}
 
 		public virtual int VerticalNormalizedPositionToIndex(float normalizedPosition)
@@ -295,7 +295,7 @@ namespace UnityTools.UI
 
 			float num1 = (contentHeight - viewPortHeight) * normalizedPosition;
 
-			return (int)Mathf.Round(num1 / viewPortHeight);
+			return Mathf.Approximately(normalizedPosition, 1) ? maxVerticalIndex : (int)Mathf.Round(num1 / viewPortHeight);
 		}
 		#endregion
 
@@ -331,6 +331,9 @@ namespace UnityTools.UI
 		protected override void OnRectTransformDimensionsChange()
 		{
 			base.OnRectTransformDimensionsChange();
+
+			if (content == null)
+				return;
 
 			if (verticalSnap)
 				verticalIndex = verticalIndex;
