@@ -423,6 +423,12 @@ namespace Game.Tests
 			row.GetComponent<HorizontalLayoutAlign>().UpdateLayout();
 			Assert.Equal(15f, b.anchoredPosition.x);
 			Assert.Equal(135f, row.rect.width);
+			// one child in Cover mode sits halfway between the margins (10..315: 110..215 with its padding)
+			icon.gameObject.SetActive(false);
+			row.GetComponent<HorizontalLayoutAlign>().horizontalAlignMode = HorizontalLayoutAlign.HorizontalAlignMode.Cover;
+			row.sizeDelta = new Vector2(335f, 50f);
+			AppRun.Do("wait 0.1");
+			Assert.Equal(115f, b.anchoredPosition.x);
 
 			column.UpdateLayout();
 			Assert.Equal(-49f, column.transform.GetChild(1).GetComponent<RectTransform>().anchoredPosition.y);

@@ -320,7 +320,7 @@ namespace UnityTools.UI
 				}
 				else if (childrenCount == 1)
 				{
-					inbetween = (rectTransform.rect.width - totalChildrenWidth) / (childrenCount + 1);
+					inbetween = (rectTransform.rect.width - marginLeft - marginRight - totalChildrenWidth) / (childrenCount + 1);
 					position += positionCorrector * inbetween;
 				}
 			}
