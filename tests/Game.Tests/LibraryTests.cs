@@ -544,6 +544,10 @@ namespace Game.Tests
 			Assert.Equal(1, swipe.VisibleIndex);
 			Assert.NotNull(image(0).texture);
 
+			// the first frame of a vertical swipe is the one shown
+			Swipe column = SceneKit.Ui<Image>("Column", swipe.transform.parent, 300f, 200f).gameObject.AddComponent<Swipe>();
+			column.swipeDirection = Swipe.SwipeDirection.Vertical;
+			Assert.Equal(0, column.AddFrame<SwipeFrame>().VisibleIndex);
 			// a strip two and a half pages long: swiping on reaches its end, the last partial page
 			SnapScrollRect strip = SceneKit.Ui<Image>("Strip", swipe.transform.parent, 400f, 100f).gameObject.AddComponent<SnapScrollRect>();
 			strip.GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, 400f);

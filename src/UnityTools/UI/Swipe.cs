@@ -135,10 +135,10 @@ namespace UnityTools.UI
 
 			T frame = frameObject.GetComponent<T>();
 			frame.Index = swipeFrames.Count;
-			frame.VisibleIndex = VisibleIndex;
 			swipeFrames.Add(frame);
 
 			AlignContent();
+			frame.VisibleIndex = VisibleIndex;
 
 			return frame;
 		}
