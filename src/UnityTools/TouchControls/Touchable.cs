@@ -385,7 +385,7 @@ namespace UnityTools.TouchControls
                 return;
             }
 
-            if (multipleTouches == false && focusable == true)
+            if (multipleTouches == false && focusable == true && touchFocusTouchFocus == gameObject)
             {
                 touchFocusTouchFocus = null;
             }
