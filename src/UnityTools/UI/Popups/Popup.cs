@@ -45,6 +45,7 @@ namespace UnityTools.UI.Popups {
 		}
 		
 		public virtual void Open(PopupManager popupManager, object initObject, float width, float height){
+			this.popupManager = popupManager;
 			this.initObject = initObject;
 			Resize(width, height);
 		}
@@ -61,7 +62,9 @@ namespace UnityTools.UI.Popups {
 		
 		protected void ResetPopupManager(){
 			if(popupManager != null){
-				popupManager.ResetCurrentPopup();
+				if(popupManager.CurrentPopup == this) {
+					popupManager.ResetCurrentPopup();
+				}
 				popupManager = null;
 			}
 		}
