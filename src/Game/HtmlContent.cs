@@ -175,7 +175,7 @@ namespace Game
         private bool HtmlFileExists(string relativeUrl)
         {
             // Alespon na androidu si overim ze je HTML soubor jiz rozbaleny
-            if (UnityEngine.Application.platform == RuntimePlatform.Android && App.Instance.ObbInstaller.UsingObb)
+            if (UnityEngine.Application.platform == RuntimePlatform.Android && App.Instance.ObbInstaller.UsingObb && !relativeUrl.StartsWith("http://") && !relativeUrl.StartsWith("https://"))
             {
                 string localUrl = App.Instance.ObbInstaller.ObbInstallPath + "assets/" + ContentConfigPath + relativeUrl;
                 return File.Exists(localUrl);

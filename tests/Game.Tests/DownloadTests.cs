@@ -152,6 +152,9 @@ namespace Game.Tests
 				Assert.Equal(100, UnityTools.Core.Settings.GetInt("InstalledObbVersion"));
 				Assert.False(Directory.Exists(data + "/obb/assets/bin"));
 				Assert.Contains("UniWebView: load file://" + data + "/obb/assets/Content/pages/About/about_mobile.html", AppRun.Do("click Icon", "wait 2"));
+				// An absolute address is no file in the archive: it opens without another unpacking.
+				((MainScreen)App.Instance.ScreenManager.CurrectScreen).menu.contentManager.InitWithUrl("https://example.org/page");
+				Assert.Contains("UniWebView: load https://example.org/page", AppRun.Do("wait 2"));
 				Assert.Empty(Engine.Errors);
 
 				AppRun.Start("--platform", "Android", "--obb-server", "http://127.0.0.1:" + FreePort() + "/obb/");
