@@ -71,7 +71,8 @@ namespace Game
             }
             else
             {
-                App.Instance.LoadScene(sceneName, true);
+                mainScreen.detailButton.gameObject.SetActive(true);
+                mainScreen.detailSceneName = sceneName;
             }
         }
 

@@ -54,7 +54,7 @@ namespace Game.Tests
 			AppRun.Start();
 			AppRun.Do("wait 3");
 			MainScreen.SetDetailSceneName("Domacnost");
-			AppRun.Do("wait 3");
+			AppRun.Do("click DetailButton", "wait 3");
 			Assert.Equal("Domacnost", App.Instance.CurrentSceneName);
 			NavigationPanel navigation = Screen.navigationPanel.GetComponent<NavigationPanel>();
 			Assert.Equal("Město", navigation.buttons[0].Text);
@@ -92,6 +92,11 @@ namespace Game.Tests
 			Assert.True(Screen.backButton.activeSelf);
 			MainScreen.SetDetailSceneName("");
 			Assert.False(Screen.detailButton.gameObject.activeSelf);
+			MainScreen.SetDetailSceneName("Domacnost");
+			AppRun.Do("wait 1");
+			Assert.Equal("MainMenu", App.Instance.CurrentSceneName);
+			AppRun.Do("click DetailButton", "wait 2");
+			Assert.Equal("Domacnost", App.Instance.CurrentSceneName);
 
 			AppRun.Start("--platform", "Android", "--screen", "1080x1920", "--dpi", "440");
 			AppRun.Do("wait 3");

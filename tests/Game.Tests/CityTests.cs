@@ -75,7 +75,7 @@ namespace Game.Tests
 
 			Assert.Contains("GameCerpadlo", AppRun.Do("click Čerpadlo", "wait 2", "print ScreenManager"));
 			Assert.Contains("\"Město\"", AppRun.Do("click BackButton", "wait 2", "print TitleText"));
-			Assert.Contains("\"Domácnost\"", AppRun.Do("wait 2", "click Domácnost", "wait 2", "print TitleText"));
+			Assert.Contains("\"Domácnost\"", AppRun.Do("wait 2", "click Domácnost", "wait 2", "click DetailButton", "wait 2", "print TitleText"));
 			Assert.NotNull(GameObject.Find("House"));
 			Assert.Empty(Engine.Errors);
 		}
