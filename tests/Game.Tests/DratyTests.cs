@@ -245,6 +245,15 @@ namespace Game.Tests
 			low.Connections.Find(line => line.GetNeighbourOf(low) == high).Remove();
 			Assert.Equal("1/3", Text("ConnectedAccessPoints"));
 			Assert.Empty(Engine.Errors);
+
+			// House2 is 2.28 km straight from the transformator and 1.4 + 1 km through house1: the shorter way counts.
+			Level(3);
+			low = Spawn(Voltage.kV22, true, 20f, -28f);
+			Assert.True(Connect(Fed(Named("Source"), -40f, -35f), low, Voltage.kV22));
+			Assert.True(Connect(low, house1 = Named("House1"), Voltage.kV04));
+			Assert.True(Connect(low, house2 = Named("House2"), Voltage.kV04));
+			Assert.True(Connect(house1, house2, Voltage.kV04));
+			Assert.Equal(2.28f, house2.LineDistanceKm, 2);
 		}
 
 		[Fact]

@@ -32,7 +32,7 @@ namespace Game.Draty
 							}
 							else
 							{
-								neighbour.LineDistanceKm = node.LineDistanceKm + line.LengthKm;
+								neighbour.LineDistanceKm = Math.Min(neighbour.LineDistanceKm, node.LineDistanceKm + line.LengthKm);
 							}
 						}
 						else
@@ -50,7 +50,7 @@ namespace Game.Draty
 			foreach (Node node in nodes)
 			{
 				node.ConnectedToSource = node.PowerSource;
-				node.LineDistanceKm = 0;
+				node.LineDistanceKm = node.PowerSource ? 0 : float.MaxValue;
 
 				sortedNodes.Add(node);
 			}
