@@ -20,8 +20,9 @@ namespace Game
 			gameObject.SetActive(false);
 			if(closeCallbackHandler != null)
             {
-				closeCallbackHandler();
+				CloseCallbackDelegate callback = closeCallbackHandler;
 				closeCallbackHandler = null;
+				callback();
             }
 		}
 

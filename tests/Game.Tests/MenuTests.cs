@@ -144,6 +144,9 @@ namespace Game.Tests
 			Screen.popup.Open("Zpráva", "OK", () => closed++);
 			AppRun.Do("click OK", "click Video", "click ZAVŘÍT");
 			Assert.Equal(1, closed);
+			Screen.popup.Open("Zpráva", "OK", () => Screen.popup.Open("Další", "OK", () => closed++));
+			AppRun.Do("click OK", "click OK");
+			Assert.Equal(2, closed);
 			Assert.False(Screen.popup.gameObject.activeSelf);
 
 			AppRun.Start("--platform", "Android", "--screen", "1080x1920", "--dpi", "440", "--offline");
