@@ -15,7 +15,10 @@ namespace Game
 
         public void Shake()
         {
-            originalPos = transform.position;
+            if (!shaking)
+            {
+                originalPos = transform.position;
+            }
             originalRot = transform.rotation;
             shakeIntensity = 5f;
             shakeDecay = 0.05f;
@@ -29,7 +32,7 @@ namespace Game
 
         void LateUpdate()
         {
-            var distance = (transform.position - target.position).magnitude;
+            var distance = ((shaking ? originalPos : transform.position) - target.position).magnitude;
             transform.position = target.position;
 
             var currentRot = transform.eulerAngles + new Vector3(0, -5, 0) * Time.deltaTime;

@@ -92,6 +92,7 @@ namespace Game.Tests
 		{
 			Open("Kontejnment");
 			KontejnmentCamera camera = UnityEngine.Object.FindObjectOfType<KontejnmentCamera>();
+			float orbit = Vector3.Distance(camera.transform.position, camera.target.position);
 			AppRun.Do("shake 0 0 2.5 1");
 			Assert.Equal("0° MSK", Text("progressText"));
 			Assert.False(camera.shaking);
@@ -101,6 +102,8 @@ namespace Game.Tests
 			Assert.InRange(float.Parse(Text("progressText").Split('°')[0]), 1f, 4.2f);
 			AppRun.Do("shake 0 0 4 6");
 			Assert.Null(GameObject.Find("ProgressPanel"));
+			Assert.False(camera.shaking);
+			Assert.Equal(orbit, Vector3.Distance(camera.transform.position, camera.target.position), 1);
 			AppRun.Do("click ContinueButton");
 			Assert.Equal("VÍTR (ORKÁN)", Text("title"));
 			AppRun.Do("mic 0.5 7");
