@@ -180,7 +180,7 @@ namespace Game
             // Compute vertical rotation limit.
             if (verticalRotation > 90.0f)
             {
-                verticalRotation -= 360.0f;
+                this.verticalRotation -= 360.0f;
             }
 
             // Find target according to new rotation.
@@ -603,7 +603,7 @@ namespace Game
         {
             if (angle < 0)
             {
-                return angle + (360 * (int)((angle / 360) + 1));
+                return angle - (360 * Mathf.Floor(angle / 360));
             }
             else if (angle >= 360)
             {
@@ -634,7 +634,7 @@ namespace Game
                 return angle;
             }
 
-            angle = 360.0f - angle;
+            angle -= 360.0f;
 
             if (angle >= angleLimit.Min && angle <= angleLimit.Max)
             {

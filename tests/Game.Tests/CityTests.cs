@@ -103,6 +103,14 @@ namespace Game.Tests
 			Assert.Equal(d + 20f, orbit.Distance, 1);
 			AppRun.Do("pinch 960 540 200", "wait 1");
 			Assert.InRange(orbit.Distance, d - 30f, d + 19f);
+			// 350° down is -10°; an angle is taken into limits given below zero or up to 360 by a whole turn.
+			orbit.Init(orbit.targetPosition, Cam.position, 0f, 0f, 350f, 330f, d);
+			Assert.Equal(-10f, orbit.VerticalRotation);
+			orbit.HorizontalAngleLimit = new Limit(-90f, -10f);
+			Assert.Equal(-30f, orbit.HorizontalRotation, 2);
+			orbit.Init(orbit.targetPosition, Cam.position, 0f, 0f, 20f, -10f, d);
+			orbit.HorizontalAngleLimit = new Limit(300f, 360f);
+			Assert.Equal(350f, orbit.HorizontalRotation, 2);
 			Assert.Empty(Engine.Errors);
 		}
 
