@@ -37,6 +37,7 @@ namespace Game
 			vitrProgressPanel.gameObject.SetActive(false);
 
 			playing = false;
+			windSpeed = 0;
 
 			vitrProgressPanel.SetPower(0, 0);
 			vitrProgressPanel.SetWind(0, 0);
