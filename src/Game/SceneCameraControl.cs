@@ -397,7 +397,7 @@ namespace Game
     /// <param name="cameraSetup">Camera setup.</param>
     private void StartGame(CameraSetup cameraSetup)
     {
-      if (cameraSetup != null && !string.IsNullOrEmpty(cameraSetup.gameName))
+      if (cameraSetup != null && !string.IsNullOrEmpty(cameraSetup.gameName) && App.Instance != null)
         App.Instance.LoadScene(cameraSetup.gameName, true);
     } // StartGame
 
