@@ -85,7 +85,7 @@ namespace Game.Draty
 
 		public void ResetBounds()
 		{
-			SetBounds(float.MinValue, float.MaxValue, new Vector2(float.MinValue, float.MaxValue), new Vector2(float.MaxValue, float.MinValue));
+			SetBounds(float.MinValue, float.MaxValue, new Vector2(float.MinValue, float.MinValue), new Vector2(float.MaxValue, float.MaxValue));
 			gameCanvas = null;
 		}
 
