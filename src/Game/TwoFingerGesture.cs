@@ -435,6 +435,7 @@ namespace Game
       {
         deltaPinchSize = 0f;
         deltaPinchCenter = Vector2.zero;
+        deltaAngle = 0f;
       } // if else
 
       totalDeltaPinchSize += deltaPinchSize;
