@@ -140,7 +140,7 @@ namespace Game
                 return;
             }
 
-            if (!string.IsNullOrEmpty(mainScreen.sectionTitle.Text))
+            if (!string.IsNullOrEmpty(App.Phone ? mainScreen.sectionTitlePhone.text : mainScreen.sectionTitle.Text))
             {
                 if (App.Phone)
                 {
@@ -165,7 +165,7 @@ namespace Game
                 return;
             }
 
-            if (!string.IsNullOrEmpty(mainScreen.sectionTitle.Text))
+            if (!string.IsNullOrEmpty(App.Phone ? mainScreen.sectionTitlePhone.text : mainScreen.sectionTitle.Text))
             {
                 if (App.Phone)
                 {
