@@ -55,11 +55,11 @@ namespace Game.Draty
             if (vpWidth < 480)
             {
                 float scale = vpWidth / 480;
-                Content.localScale = new Vector2(scale, scale);
+                Content.localScale = new Vector3(scale, scale, 1);
             }
             else
             {
-                Content.localScale = new Vector2(1, 1);
+                Content.localScale = new Vector3(1, 1, 1);
             }
         }
 
