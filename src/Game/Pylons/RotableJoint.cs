@@ -15,7 +15,7 @@ namespace Game.Pylons
 			Vector3 centerPoint = GetSlackCenterPoint(target, slack, isEndpoint);
 			Quaternion jointTargetRot = Quaternion.LookRotation(centerPoint - transform.position);
 
-			Quaternion rotation = Quaternion.Euler(joint1BaseRot.eulerAngles + jointTargetRot.eulerAngles);
+			Quaternion rotation = jointTargetRot * joint1BaseRot;
 
 			transform.rotation = rotation;
 			
