@@ -36,6 +36,7 @@ namespace Game
         private Color                      textNornalColor;
         private Color                      textSelectedColor;
         private FloatEasing                 labelEasing;
+        private float                       labelDelay;
 		private ContentMapping              contentMapping;
 
 		public void Init(ContentMapping contentMapping, Menu parentMenu)
@@ -197,17 +198,23 @@ namespace Game
 		private void StartOpenAnimation(float delay)
 		{
 			labelContainer.SetActive(true);
-			labelEasing = new FloatEasing(labelRt.anchoredPosition.x, 0, OpenTime + delay, OpenAnimationEasingType);
+			labelDelay = delay;
+			labelEasing = new FloatEasing(labelRt.anchoredPosition.x, 0, OpenTime, OpenAnimationEasingType);
 		}
 
 		private void StartCloseAnimation(float delay)
 		{
-			labelEasing = new FloatEasing(labelRt.anchoredPosition.x, -LabelSize, CloseAnimationTime + delay, CloseAnimationEasingType);
+			labelDelay = delay;
+			labelEasing = new FloatEasing(labelRt.anchoredPosition.x, -LabelSize, CloseAnimationTime, CloseAnimationEasingType);
 		}
 
 		private void Update()
 		{
-			if (labelEasing != null)
+			if (labelDelay > 0)
+			{
+				labelDelay -= Time.deltaTime;
+			}
+			else if (labelEasing != null)
 			{
 				if (labelEasing.Update())
 				{
