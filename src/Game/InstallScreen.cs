@@ -184,7 +184,7 @@ namespace Game
                     progress = 1f;
                 }
             }
-            int displayProgress = (int)(Mathf.FloorToInt(progress * 100));
+            int displayProgress = Mathf.FloorToInt(progress * 100);
             infoText.text = "Stahování dat " + displayProgress + " %";
         }
 

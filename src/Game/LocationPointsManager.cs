@@ -69,7 +69,7 @@ namespace Game
 		{
 			if (FindObjectOfType<EventSystem>() == null)
 			{
-				GameObject eventSystem = (GameObject)Instantiate(standaloneEventSystemPrefab);
+				GameObject eventSystem = Instantiate(standaloneEventSystemPrefab);
 				eventSystem.name = standaloneEventSystemPrefab.name;
 			}
 			ValidateComponents();
