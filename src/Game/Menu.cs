@@ -236,7 +236,7 @@ namespace Game
 					CloseContent(0);
 				}
 
-				Invoke("CloseButtonLabelsDelayed", 0.8f);
+				Invoke("CloseButtonLabelsDelayed", MenuAnimatedContent.CloseTime);
 				App.Instance.Canvas3D.ReactivateMainCamera();
 			}
 		}

@@ -158,7 +158,7 @@ namespace Game
 			    targetRotationSpeed,
 			    Time.deltaTime * diff);
 
-			currentPower = rotationSpeed * (2f / 360f);
+			currentPower = rotationSpeed * (MaxPower / MaxRotationSpeed);
 		}
 
 		private void ProcessInput()
@@ -197,7 +197,7 @@ namespace Game
 				realWindSpeed = 0;
 			}
 
-			var maxWindSpeed = 16 - minWindSpeed;
+			var maxWindSpeed = MaxWindSpeed - minWindSpeed;
 			var k = MaxRotationSpeed / Mathf.Pow(maxWindSpeed, 3);
 
 			return Mathf.Pow(realWindSpeed, 3) * SinWave * k;

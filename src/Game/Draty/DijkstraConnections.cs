@@ -24,7 +24,7 @@ namespace Game.Draty
 					}
 					if (sortedNodes.Contains(neighbour))
 					{
-						if (line.Voltage == 0L)
+						if (line.Voltage == Voltage.kV04)
 						{
 							if ((!node.ConnectedToSource) || neighbour.PowerSource || neighbour.IsTransformator)
 							{
