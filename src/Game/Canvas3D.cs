@@ -109,8 +109,7 @@ namespace Game
 				return null;
 			}
 
-			Camera camera = sceneCameraControl.GetComponent<Camera>();
-			return camera;
+			return sceneCameraControl.GetComponent<Camera>();
 		}
 		
 		void CreateRenderTexture()

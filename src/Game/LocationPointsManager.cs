@@ -156,12 +156,8 @@ namespace Game
 
 			for (int i = 0; i < locationPoints.Length; ++i)
 			{
-				bool isOK = true;
-				if (isOK)
-				{
-					LocationPointLabel instance = this.InstantiateLocationPointLabel(locationPoints[i]);
-					locationPointLabels.Add(instance);
-				}
+				LocationPointLabel instance = this.InstantiateLocationPointLabel(locationPoints[i]);
+				locationPointLabels.Add(instance);
 			}
 		}
 		

@@ -38,8 +38,7 @@ namespace Game
 		{
 			get
 			{
-				int savedObbVersion = Settings.GetInt("InstalledObbVersion");
-				return savedObbVersion == App.BundleVersionCode;
+				return Settings.GetInt("InstalledObbVersion") == App.BundleVersionCode;
 			}
 		}
 

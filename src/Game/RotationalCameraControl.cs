@@ -368,8 +368,7 @@ namespace Game
                 }
             }
 
-            Vector3 actualTarget = targetPosition + additionalPosition;
-            return actualTarget;
+            return targetPosition + additionalPosition;
         }
 
         private void Awake()

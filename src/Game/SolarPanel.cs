@@ -64,9 +64,7 @@ namespace Game
 				sin2 = 1f;
 			}
 
-			var power = 840 * sin1 * sin2;
-
-			return power;
+			return 840 * sin1 * sin2;
 		}
 
         void Update()

@@ -502,9 +502,7 @@ namespace Game
     /// <param name="touch2">Touch2.</param>
     private float ComputeAngleFromTouches(Touch touch1, Touch touch2)
     {
-      Vector2 tmpDiff = touch2.position - touch1.position;
-
-      return ComputeAngle(new Vector2(0f, 1f), tmpDiff);
+      return ComputeAngle(new Vector2(0f, 1f), touch2.position - touch1.position);
     } // ComputeAngleFromTouches
 
     /// <summary>

@@ -176,8 +176,7 @@ namespace Game
 
 			if (mouseDown && !movementLocked)
 			{
-				var xwMove = Input.mousePosition.x - mouseDownPosition;
-				var xMove = xwMove / ScreenUtils.Dpi;
+				var xMove = (Input.mousePosition.x - mouseDownPosition) / ScreenUtils.Dpi;
 
                 var multiplier = 45;
 

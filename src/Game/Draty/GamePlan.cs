@@ -216,8 +216,7 @@ namespace Game.Draty {
             float distance;
             Plane plane = Active.BasePlane;
             plane.Raycast(mouseRay, out distance);
-            Vector3 point = mouseRay.origin + mouseRay.direction.normalized * distance;
-            return point;
+            return mouseRay.origin + mouseRay.direction.normalized * distance;
         }
 
         public Vector3 CurrentMouseHitPoint()

@@ -60,8 +60,7 @@ namespace Game.Pylons
 			var lastCharacterString = bridgeStarpoint.name.Substring(bridgeStarpoint.name.Length - 1, 1);
 			char nextCharacter = (char)(lastCharacterString[0] + 1);
 			string nextBridgeEndpointName = bridgeStarpoint.name.Substring(0, bridgeStarpoint.name.Length - 1) + nextCharacter;
-			Transform bridgeEndpoint = PylonGroup.FindDeepChild(pylon.transform, nextBridgeEndpointName, PylonGroup.TransformNameBlackList);
-			return bridgeEndpoint;
+			return PylonGroup.FindDeepChild(pylon.transform, nextBridgeEndpointName, PylonGroup.TransformNameBlackList);
 		}
 	}
 }

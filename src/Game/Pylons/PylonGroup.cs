@@ -57,8 +57,7 @@ namespace Game.Pylons
 		
 		private List<Pylon> FindPylons()
 		{
-			List<Pylon> pylons = new List<Pylon>(this.GetComponentsInChildren<Pylon>());
-			return pylons;
+			return new List<Pylon>(this.GetComponentsInChildren<Pylon>());
 		}
 
 		private List<Connection> FindConnections(Pylon startpointPylon, Pylon endpointPylon)
@@ -140,8 +139,7 @@ namespace Game.Pylons
 
 			// číslo
 			int lineId;
-			bool parseResult = int.TryParse(startpointName.Substring(0, 1), out lineId);
-			if (!parseResult)
+			if (!int.TryParse(startpointName.Substring(0, 1), out lineId))
 			{
 				throw new MissingComponentException(string.Concat("Startpoint ", startpoint.name, " - špatný formát - chybí povinné číslo"));
 			}
@@ -176,9 +174,7 @@ namespace Game.Pylons
 		private static bool IsOutputStartpoint(Transform startpoint)
 		{
 			Match regexMatch = startpointNameRegex.Match(startpoint.name);
-			bool regexMatchSucceeded = regexMatch.Success && regexMatch.Value == startpoint.name;
-
-			return regexMatchSucceeded;
+			return regexMatch.Success && regexMatch.Value == startpoint.name;
 		}
 
 		private static void RotateJoints(Transform startPointTransform, Transform endPointTransform, float slack)
