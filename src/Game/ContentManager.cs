@@ -84,24 +84,24 @@ namespace Game
             Release();
             Show();
 
-            if (App.Desktop && url == ("pages/Help/controls.html"))
+            if (App.Desktop && url == "pages/Help/controls.html")
             {
-                url = ("pages/Help/controls_desktop.html");
+                url = "pages/Help/controls_desktop.html";
             }
 
-            if (url == ("pages/About/about.html"))
+            if (url == "pages/About/about.html")
             {
                 if (Application.platform == RuntimePlatform.WebGLPlayer)
                 {
-                    url = ("pages/About/about_web.html");
+                    url = "pages/About/about_web.html";
                 }
                 else if (Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.Android)
                 {
-                    url = ("pages/About/about_mobile.html");
+                    url = "pages/About/about_mobile.html";
                 }
                 else
                 {
-                    url = ("pages/About/about_desktop.html");
+                    url = "pages/About/about_desktop.html";
                 }
             }
 
