@@ -178,8 +178,8 @@ namespace Game
 		{
 			Debug.Log("OBB UNPACK PROGRESS: " + fileCurrent + " / " + filesTotal);
 			
-			float progressPercent = (float)fileCurrent / (float)filesTotal;
-			percentProgress = Mathf.FloorToInt(progressPercent * 100);
+			float progress = (float)fileCurrent / (float)filesTotal;
+			percentProgress = Mathf.FloorToInt(progress * 100);
 			
 			MarkAsNotInstalled();
 		}

@@ -98,17 +98,17 @@ namespace Game
 				var move = Input.mousePosition - mouseLastPosition;
 				mouseLastPosition = Input.mousePosition;
 
-				var pixelsPerInch = move / ScreenUtils.Dpi;
+				var moveInches = move / ScreenUtils.Dpi;
 
 				if (topTouch)
 				{
 					var multiplier = 45;
-					sloupRotation -= pixelsPerInch.x * multiplier;
+					sloupRotation -= moveInches.x * multiplier;
 				}
 				else
 				{
 					var multiplier = 45;
-					vrsekRotation -= pixelsPerInch.y * multiplier;
+					vrsekRotation -= moveInches.y * multiplier;
 
 					if (vrsekRotation < 0)
 					{

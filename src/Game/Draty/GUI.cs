@@ -54,8 +54,8 @@ namespace Game.Draty
         }
 
         void Update () {
-            System.TimeSpan utcTime = GameController.Instance.GameTimeMs;
-            Time.text = string.Format("{0}:{1:00}", utcTime.Minutes, utcTime.Seconds);
+            System.TimeSpan gameTime = GameController.Instance.GameTime;
+            Time.text = string.Format("{0}:{1:00}", gameTime.Minutes, gameTime.Seconds);
         }
         
         public Voltage Voltage()
@@ -164,8 +164,8 @@ namespace Game.Draty
         public void FinishGameBtnHandler()
         {
             float totalPrice = GamePlan.Active.Network.TotalPrice();
-            System.TimeSpan utcTime = GameController.Instance.GameTimeMs;
-            GameController.Instance.OpenTopScore(GamePlan.Active.GamePlanId, totalPrice, utcTime);
+            System.TimeSpan gameTime = GameController.Instance.GameTime;
+            GameController.Instance.OpenTopScore(GamePlan.Active.GamePlanId, totalPrice, gameTime);
         }
 
         public void OpenInfoPanel(InfoPanelData infoPanelData)

@@ -9,7 +9,7 @@ namespace Game.Draty
 		public MouseController MouseController { get; private set; }
 		public GUI Gui { get { return this.gui; } }
 		public Tutorial Tutorial { get { return this.tutorial; } }
-		public TimeSpan GameTimeMs { get { return DateTime.Now - this.startGame; } }
+		public TimeSpan GameTime { get { return DateTime.Now - this.startGame; } }
 
 		private static GameController instance = null;
 		public static GameController Instance
