@@ -17,7 +17,7 @@ namespace UnityTools.Map
             double globePixelSize = pixelTileSize * Math.Pow(2, zoomLevel);
             xPixelsToDegreesRatio = globePixelSize / 360;
             yPixelsToRadiansRatio = globePixelSize / (2 * Math.PI);
-            var halfGlobePixelSize = Convert.ToDouble(globePixelSize / 2);
+            var halfGlobePixelSize = globePixelSize / 2;
             pixelGlobeCenter = new PointD(halfGlobePixelSize, halfGlobePixelSize);
         }
 
@@ -28,7 +28,7 @@ namespace UnityTools.Map
             double f = Math.Min(Math.Max(Math.Sin(xyPosition.y * radiansToDegreesRatio), -0.9999), 0.9999);
             double y = Math.Round(pixelGlobeCenter.y + .5 * Math.Log((1 + f) / (1 - f)) * -yPixelsToRadiansRatio);
 
-            return new PointD(Convert.ToDouble(x), Convert.ToDouble(y));
+            return new PointD(x, y);
         }
 
         public Gps FromPixelToCoordinates(PointD pixel)
@@ -36,7 +36,7 @@ namespace UnityTools.Map
             double x = (pixel.x - pixelGlobeCenter.x) / xPixelsToDegreesRatio;
             double y = (2 * Math.Atan(Math.Exp((pixel.y - pixelGlobeCenter.y) / -yPixelsToRadiansRatio)) - Math.PI / 2) * degreesToRadiansRatio;
 
-            return new Gps(Convert.ToDouble(y), Convert.ToDouble(x));
+            return new Gps(y, x);
         }
     }
 }

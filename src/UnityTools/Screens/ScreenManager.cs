@@ -450,7 +450,7 @@ namespace UnityTools.Screens
 				return null;
 			}
 
-			Screen screen = Instantiate(screenPrefab) as Screen;
+			Screen screen = Instantiate(screenPrefab);
 			screen.gameObject.name = screenPrefab.gameObject.name;
 
 			screen.transform.SetParent(screensContainer.transform, false);

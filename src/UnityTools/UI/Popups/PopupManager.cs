@@ -78,7 +78,7 @@ namespace UnityTools.UI.Popups {
 			if(popup == null) {
 				return null;
 			}
-			Popup popupGO = (Popup)Instantiate(popup);
+			Popup popupGO = Instantiate(popup);
 			popupGO.gameObject.name = popup.gameObject.name;
 			popupGO.transform.SetParent(RectTransform, false);
 			return popupGO;
