@@ -122,12 +122,12 @@ namespace UnityTools.UI
 			{
 				float viewPortWidth = viewRect.rect.width;
 				float contentWidth = content.rect.width;
-				int num = (int)Mathf.Ceil((contentWidth - viewPortWidth) / viewPortWidth - 0.001f);
+				int maxIndex = (int)Mathf.Ceil((contentWidth - viewPortWidth) / viewPortWidth - 0.001f);
 
-				if (num < 0)
-					num = 0;
+				if (maxIndex < 0)
+					maxIndex = 0;
 
-				return num;
+				return maxIndex;
 			}
 		}
 
@@ -137,12 +137,12 @@ namespace UnityTools.UI
 			{
 				float viewPortHeight = viewRect.rect.height;
 				float contentHeight = content.rect.height;
-				int num = (int)Mathf.Ceil((contentHeight - viewPortHeight) / viewPortHeight - 0.001f);
+				int maxIndex = (int)Mathf.Ceil((contentHeight - viewPortHeight) / viewPortHeight - 0.001f);
 
-				if (num < 0)
-					num = 0;
+				if (maxIndex < 0)
+					maxIndex = 0;
 
-				return num;
+				return maxIndex;
 			}
 		}
 
@@ -201,9 +201,9 @@ namespace UnityTools.UI
 			{
 				float viewPortWidth = viewRect.rect.width;
 				float contentWidth = content.rect.width;
-				float num = (contentWidth - viewPortWidth) * horizontalNormalizedPosition;
-				int leftIndex = (int)Mathf.Floor(num / viewPortWidth);
-				int rightIndex = (int)Mathf.Ceil(num / viewPortWidth);
+				float scrollOffset = (contentWidth - viewPortWidth) * horizontalNormalizedPosition;
+				int leftIndex = (int)Mathf.Floor(scrollOffset / viewPortWidth);
+				int rightIndex = (int)Mathf.Ceil(scrollOffset / viewPortWidth);
 
 				if (eventData.delta.x < 0)
 				{
@@ -225,9 +225,9 @@ namespace UnityTools.UI
 			{
 				float viewPortHeight = viewRect.rect.height;
 				float contentHeight = content.rect.height;
-				float num = (contentHeight - viewPortHeight) * verticalNormalizedPosition;
-				int topIndex = (int)Mathf.Floor(num / viewPortHeight);
-				int bottomIndex = (int)Mathf.Ceil(num / viewPortHeight);
+				float scrollOffset = (contentHeight - viewPortHeight) * verticalNormalizedPosition;
+				int topIndex = (int)Mathf.Floor(scrollOffset / viewPortHeight);
+				int bottomIndex = (int)Mathf.Ceil(scrollOffset / viewPortHeight);
 
 				if (eventData.delta.y < 0)
 				{
@@ -254,9 +254,9 @@ namespace UnityTools.UI
 			if (contentWidth <= viewPortWidth)
 				return 0;
 
-			float num = index * viewPortWidth;
+			float scrollOffset = index * viewPortWidth;
 
-			return Mathf.Min(num / (contentWidth - viewPortWidth), 1);
+			return Mathf.Min(scrollOffset / (contentWidth - viewPortWidth), 1);
 		}
 
 		public virtual float VerticalIndexToNormalizedPosition(int index)
@@ -267,9 +267,9 @@ namespace UnityTools.UI
 			if (contentHeight <= viewPortHeight)
 				return 0;
 
-			float num = index * viewPortHeight;
+			float scrollOffset = index * viewPortHeight;
 
-			return Mathf.Min(num / (contentHeight - viewPortHeight), 1);
+			return Mathf.Min(scrollOffset / (contentHeight - viewPortHeight), 1);
 		}
 
 		public virtual int HorizontalNormalizedPositionToIndex(float normalizedPosition)
@@ -280,9 +280,9 @@ namespace UnityTools.UI
 			if (viewPortWidth == 0)
 				return 0;
 
-			float num1 = (contentWidth - viewPortWidth) * normalizedPosition;
+			float scrollOffset = (contentWidth - viewPortWidth) * normalizedPosition;
 
-			return Mathf.Approximately(normalizedPosition, 1) ? maxHorizontalIndex : (int)Mathf.Round(num1 / viewPortWidth);
+			return Mathf.Approximately(normalizedPosition, 1) ? maxHorizontalIndex : (int)Mathf.Round(scrollOffset / viewPortWidth);
 		}
 
 		public virtual int VerticalNormalizedPositionToIndex(float normalizedPosition)
@@ -293,9 +293,9 @@ namespace UnityTools.UI
 			if (viewPortHeight == 0)
 				return 0;
 
-			float num1 = (contentHeight - viewPortHeight) * normalizedPosition;
+			float scrollOffset = (contentHeight - viewPortHeight) * normalizedPosition;
 
-			return Mathf.Approximately(normalizedPosition, 1) ? maxVerticalIndex : (int)Mathf.Round(num1 / viewPortHeight);
+			return Mathf.Approximately(normalizedPosition, 1) ? maxVerticalIndex : (int)Mathf.Round(scrollOffset / viewPortHeight);
 		}
 		#endregion
 
