@@ -188,15 +188,13 @@ namespace UnityTools.Core
             //Return correct enum value
             if (stringData.ContainsKey(key))
             {
-                T e = (T)Enum.Parse(typeof(T), stringData[key], true);
-                return e;
+                return (T)Enum.Parse(typeof(T), stringData[key], true);
             }
 
             //Try to parse it
             string sValue = PlayerPrefs.GetString(PlayerPrefsPrefix + key, default(T).ToString());
             stringData[key] = sValue;
-            T value = (T)Enum.Parse(typeof(T), sValue, true);
-            return value;
+            return (T)Enum.Parse(typeof(T), sValue, true);
         }
 
         /// <summary>

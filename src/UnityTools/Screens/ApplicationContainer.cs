@@ -149,23 +149,19 @@ namespace UnityTools.Screens
 					return units;
 
 				case UnitType.Centimeters:
-					float cm = units * (1.0f / 2.54f);
-					return ScreenUtils.InchesToPixels(cm);
+					return ScreenUtils.InchesToPixels(units * (1.0f / 2.54f));
 
 				case UnitType.Millimeters:
-					float mm = units * (1.0f / 25.4f);
-					return ScreenUtils.InchesToPixels(mm);
+					return ScreenUtils.InchesToPixels(units * (1.0f / 25.4f));
 
 				case UnitType.Inches:
 					return ScreenUtils.InchesToPixels(units);
 
 				case UnitType.Points:
-					float p = units * (1.0f / 72.0f);
-					return ScreenUtils.InchesToPixels(p);
+					return ScreenUtils.InchesToPixels(units * (1.0f / 72.0f));
 
 				case UnitType.Picas:
-					float ps = units * (1.0f / 6.0f);
-					return ScreenUtils.InchesToPixels(ps);
+					return ScreenUtils.InchesToPixels(units * (1.0f / 6.0f));
 			}
 
 			return units;

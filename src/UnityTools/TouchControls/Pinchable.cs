@@ -195,9 +195,7 @@ namespace UnityTools.TouchControls
             Vector2 dirc1 = direction1;
             Vector2 dirc2 = direction2;
             float dircAngle = Mathf.Atan2(dirc1.x * dirc2.y - dirc2.x * dirc1.y, dirc1.x * dirc2.x + dirc1.y * dirc2.y);
-            float radToDegrees = (((180.0f / Mathf.PI) * dircAngle) % 360.0f);
-
-            return radToDegrees;
+            return (Mathf.Rad2Deg * dircAngle) % 360.0f;
         }
 
         private void EndPinch()

@@ -30,8 +30,7 @@ namespace UnityTools.UI.Popups {
 
 		protected virtual void Update() {
 			if(easing != null) {
-				bool inProcess = easing.Update();
-				if(inProcess) {
+				if(easing.Update()) {
 					RectTransform.anchoredPosition = easing.Value;
 				}
 				else {
