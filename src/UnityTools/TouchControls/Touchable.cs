@@ -17,7 +17,7 @@ namespace UnityTools.TouchControls
         public PropagationType propagationType;
 
         private static int touchFocusFingerId = 0;
-        private static GameObject touchFocusTouchFocus = null;
+        private static GameObject touchFocusGameObject = null;
 
         private Dictionary<int, SEActiveTouchInfo> activeTouches;
         private Vector2 lastMousePosition;
@@ -38,15 +38,15 @@ namespace UnityTools.TouchControls
                 //process touches
                 foreach (UnityEngine.Touch touch in Input.touches)
                 {
-                    Touch sETouch = new Touch();
-                    sETouch.fingerId = touch.fingerId;
-                    sETouch.position = touch.position;
-                    sETouch.deltaPosition = touch.deltaPosition;
-                    sETouch.deltaTime = touch.deltaTime;
-                    sETouch.tapCount = touch.tapCount;
-                    sETouch.phase = touch.phase;
-                    sETouch.raycastHit = new RaycastHit();
-                    ProcessTouch(sETouch);
+                    Touch seTouch = new Touch();
+                    seTouch.fingerId = touch.fingerId;
+                    seTouch.position = touch.position;
+                    seTouch.deltaPosition = touch.deltaPosition;
+                    seTouch.deltaTime = touch.deltaTime;
+                    seTouch.tapCount = touch.tapCount;
+                    seTouch.phase = touch.phase;
+                    seTouch.raycastHit = new RaycastHit();
+                    ProcessTouch(seTouch);
                 }
             }
             
@@ -353,7 +353,7 @@ namespace UnityTools.TouchControls
 
             if (multipleTouches == false && focusable == true)
             {
-                if (touchFocusTouchFocus == gameObject || touchFocusTouchFocus == null)
+                if (touchFocusGameObject == gameObject || touchFocusGameObject == null)
                 {
                     return true;
                 }
@@ -373,7 +373,7 @@ namespace UnityTools.TouchControls
 
             if (multipleTouches == false && focusable == true)
             {
-                touchFocusTouchFocus = gameObject;
+                touchFocusGameObject = gameObject;
                 touchFocusFingerId = fingerId;
             }
         }
@@ -385,9 +385,9 @@ namespace UnityTools.TouchControls
                 return;
             }
 
-            if (multipleTouches == false && focusable == true && touchFocusTouchFocus == gameObject)
+            if (multipleTouches == false && focusable == true && touchFocusGameObject == gameObject)
             {
-                touchFocusTouchFocus = null;
+                touchFocusGameObject = null;
             }
         }
 
@@ -395,26 +395,26 @@ namespace UnityTools.TouchControls
         {
             //mouse pointer
             bool touch = false;
-            Touch sETouch = new Touch();
-            sETouch.fingerId = 1;
-            sETouch.position = Input.mousePosition;
-            sETouch.deltaPosition = new Vector2(0.0f, 0.0f);
-            sETouch.deltaTime = Time.deltaTime;
-            sETouch.tapCount = 1;
-            sETouch.raycastHit = new RaycastHit();
+            Touch seTouch = new Touch();
+            seTouch.fingerId = 1;
+            seTouch.position = Input.mousePosition;
+            seTouch.deltaPosition = new Vector2(0.0f, 0.0f);
+            seTouch.deltaTime = Time.deltaTime;
+            seTouch.tapCount = 1;
+            seTouch.raycastHit = new RaycastHit();
 
             if (Input.GetMouseButtonDown(0))
             {
                 touch = true;
-                lastMousePosition = sETouch.position;
-                sETouch.phase = TouchPhase.Began;
+                lastMousePosition = seTouch.position;
+                seTouch.phase = TouchPhase.Began;
             }
             else
             {
                 if (Input.GetMouseButtonUp(0))
                 {
                     touch = true;
-                    sETouch.phase = TouchPhase.Ended;
+                    seTouch.phase = TouchPhase.Ended;
                 }
                 else
                 {
@@ -422,23 +422,23 @@ namespace UnityTools.TouchControls
                     {
                         touch = true;
 
-                        if (lastMousePosition == sETouch.position)
+                        if (lastMousePosition == seTouch.position)
                         {
-                            sETouch.phase = TouchPhase.Stationary;
+                            seTouch.phase = TouchPhase.Stationary;
                         }
                         else
                         {
-                            sETouch.phase = TouchPhase.Moved;
-                            sETouch.deltaPosition = sETouch.position - lastMousePosition;
+                            seTouch.phase = TouchPhase.Moved;
+                            seTouch.deltaPosition = seTouch.position - lastMousePosition;
                         }
 
-                        lastMousePosition = sETouch.position;
+                        lastMousePosition = seTouch.position;
                     }
                 }
             }
 
 
-            mouseTouch = sETouch;
+            mouseTouch = seTouch;
             return touch;
         }
 
