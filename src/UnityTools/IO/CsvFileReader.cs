@@ -23,7 +23,7 @@ namespace UnityTools.IO
             }
 
             int pos = 0;
-            int rows = 0;
+            int columns = 0;
 
             while (pos < row.LineText.Length)
             {
@@ -75,11 +75,11 @@ namespace UnityTools.IO
                 }
 
                 /// Add field to list
-                if (rows < row.Count)
-                    row[rows] = value;
+                if (columns < row.Count)
+                    row[columns] = value;
                 else
                     row.Add(value);
-                rows++;
+                columns++;
 
                 /// Eat up to and including next comma
                 while (pos < row.LineText.Length && row.LineText[pos] != ',')
@@ -91,8 +91,8 @@ namespace UnityTools.IO
             }
 
             /// Delete any unused items
-            while (row.Count > rows)
-                row.RemoveAt(rows);
+            while (row.Count > columns)
+                row.RemoveAt(columns);
 
             /// Return true if any columns read
             return (row.Count > 0);

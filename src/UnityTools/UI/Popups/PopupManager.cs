@@ -78,10 +78,10 @@ namespace UnityTools.UI.Popups {
 			if(popup == null) {
 				return null;
 			}
-			Popup popupGO = Instantiate(popup);
-			popupGO.gameObject.name = popup.gameObject.name;
-			popupGO.transform.SetParent(RectTransform, false);
-			return popupGO;
+			Popup popupInstance = Instantiate(popup);
+			popupInstance.gameObject.name = popup.gameObject.name;
+			popupInstance.transform.SetParent(RectTransform, false);
+			return popupInstance;
 		}
 		
 		private void OnRectTransformDimensionsChange() {
